@@ -1,0 +1,25 @@
+using com.beltelor.LORVARELGame.Init;
+using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.unity_serialization;
+using JetBrains.Annotations;
+using UnityEngine;
+using Assets.Code.MiniGames;
+
+namespace Assets.Code.Configuration {
+  /// <summary>
+  /// Backed by a byte, so there can be at most 256 members, numbered in declaration order from FPS
+  /// at 0.
+  /// </summary>
+  public enum ABTestCapability : byte {
+    FPS,
+    RewardedAdRequiredToWinACar,
+    SubscriptionCountdownTime,
+    SubscriptionPitchText,
+    MiniGamesButtonType,
+    MiniGamesMonetization,
+    SubscriptionKeyMovementType,
+    FallbackBanners,
+    CarCustomization,
+    PercentOfCarPartsUnlockedFromGroupByDefault
+  }
+}

@@ -1,0 +1,12 @@
+using Assets.Code.MiniGames;
+using com.beltelor.LORVARELGame.Init;
+using com.beltelor.LORVARELLib.Functional;
+
+namespace Assets.Code.Configuration {
+  /// <summary>
+  /// miniGames is an Option, so callers must handle the case where it is empty.
+  /// </summary>
+  public interface IGameSpecificConfig : IImmediateConfig {
+    Option<MiniGamesCfg> miniGames { get; }
+  }
+}

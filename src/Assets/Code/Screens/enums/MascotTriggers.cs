@@ -1,0 +1,10 @@
+using com.beltelor.LORVARELLib.Unity;
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace Assets.Code.Screens.enums {
+  /// <summary>
+  /// The names are lower case, and ToString returns them exactly as written.
+  /// </summary>
+  public enum MascotTriggers { talk, jump, scale, eyes, sad }
+}

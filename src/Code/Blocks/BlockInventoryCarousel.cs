@@ -1,0 +1,14 @@
+using com.beltelor.LORVARELLib.Components;
+using com.beltelor.LORVARELLib.Components.ui;
+using UnityEngine;
+
+namespace Code.Blocks {
+  /// <summary>
+  /// Carousel over inventory slots that also exposes a separate main-item click target.
+  /// </summary>
+  public class BlockInventoryCarousel : Carousel<BlockInventorySlot> {
+    [SerializeField] private UIClickForwarder _mainItem;
+
+    public UIClickForwarder mainItem => _mainItem;
+  }
+}

@@ -1,0 +1,15 @@
+using System;
+using com.beltelor.TLPLib.attributes;
+using com.beltelor.TLPLib.utilities;
+using com.beltelor.TLPLib.unity_serialization;
+using UnityEngine;
+
+namespace Code.Blocks {
+  /// <summary>
+  /// Craftable blocks keep their placed cell; other blocks cannot be placed over them.
+  /// </summary>
+  [CreateAssetMenu(menuName = "Minecraft/Block Type Craftable")]
+  public class BlockTypeCraftable : BlockType {
+    public override bool replaceable => false;
+  }
+}

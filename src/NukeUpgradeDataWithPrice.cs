@@ -1,0 +1,7 @@
+using System;
+
+/// <summary>
+/// Nuke upgrade data paired with a price for one level.
+/// </summary>
+[Serializable]
+public class NukeUpgradeDataWithPrice : LevelData<NukeUpgradeData> { }

@@ -1,0 +1,8 @@
+namespace Spine {
+	/// <summary>
+	/// Tangent is 0, Chain is 1 and ChainScale is 2, in declaration order.
+	/// </summary>
+	public enum RotateMode {
+		Tangent, Chain, ChainScale
+	}
+}

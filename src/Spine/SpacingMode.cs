@@ -1,0 +1,8 @@
+namespace Spine {
+	/// <summary>
+	/// Length is 0, Fixed is 1 and Percent is 2, in declaration order.
+	/// </summary>
+	public enum SpacingMode {
+		Length, Fixed, Percent
+	}
+}

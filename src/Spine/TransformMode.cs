@@ -1,0 +1,16 @@
+using System;
+
+namespace Spine {
+	/// <summary>
+	/// OnlyTranslation 7 is 1|2|4, and NoScaleOrReflection 6 is 2|4; the 4 bit has no name of its
+	/// own.
+	/// </summary>
+	[Flags]
+	public enum TransformMode {
+		Normal,
+		OnlyTranslation = 7,
+		NoRotationOrReflection = 1,
+		NoScale = 2,
+		NoScaleOrReflection = 6
+	}
+}
