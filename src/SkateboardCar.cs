@@ -44,7 +44,7 @@ public class SkateboardCar : Car {
   readonly IRxRef<float> _carVelocity = new RxRef<float>(0f);
   public IRxVal<float> carVelocity => _carVelocity;
   readonly Subject<Unit> _obstacleHit = new Subject<Unit>();
-  public IObservable<Unit> obstacleHit => _obstacleHit;
+  public com.tinylabproductions.TLPLib.Reactive.IObservable<Unit> obstacleHit => _obstacleHit;
   readonly IRxRef<Option<string>> railTag = RxRef.a(F.none<string>());
 
   public override void init(

@@ -7,7 +7,6 @@ using com.tinylabproductions.TLPLib.Logger;
 using com.tinylabproductions.TLPLib.Reactive;
 using DG.Tweening;
 using UnityEngine;
-using static com.tinylabproductions.TLPLib.Functional.Prelude;
 
 namespace Assets.Code
 {

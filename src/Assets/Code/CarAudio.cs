@@ -1,5 +1,5 @@
 using Assets.modules.module_sounds;
-using com.beltelor.TLPLib.Components.Interfaces;
+using com.tinylabproductions.TLPLib.Components.Interfaces;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Audio;

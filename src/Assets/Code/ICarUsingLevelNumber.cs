@@ -3,6 +3,6 @@ namespace Assets.Code {
   /// The level number arrives together with optional starting health and optional car init data.
   /// </summary>
   public interface ICarUsingLevelNumber {
-    void init(bool realPlayer, com.beltelor.LORVARELLib.Functional.Option<WorldBinding.PlayerHp> startingHealth, com.beltelor.LORVARELLib.Functional.Option<BaseCar.CarInitData> carInitData, Models.LevelNumber levelNumber);
+    void init(bool realPlayer, com.tinylabproductions.TLPLib.Functional.Option<WorldBinding.PlayerHp> startingHealth, com.tinylabproductions.TLPLib.Functional.Option<BaseCar.CarInitData> carInitData, Models.LevelNumber levelNumber);
   }
 }

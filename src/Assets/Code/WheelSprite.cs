@@ -2,11 +2,8 @@ using UnityEngine;
 using Assets.Code;
 using DG.Tweening;
 using Assets.Code.UI;
-using GameAnalyticsSDK;
 using com.tinylabproductions.TLPLib.Data;
 using com.tinylabproductions.TLPLib.Reactive;
-using Rackspace.Collections.Immutable;
-using CustomizationGrid.Common.Purchase;
 using Assets.Code.BuyableUpgrades;
 
 

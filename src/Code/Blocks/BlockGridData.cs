@@ -5,7 +5,6 @@ using com.tinylabproductions.TLPLib.Extensions;
 using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.Reactive;
 using UnityEngine;
-using static com.tinylabproductions.TLPLib.Reactive.RRxOps;
 
 namespace Code.Blocks {
   public class BlockGridData {

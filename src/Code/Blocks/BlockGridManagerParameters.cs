@@ -1,8 +1,6 @@
 using System;
-using com.beltelor;
-using com.beltelor.TLPLib.Data;
+using com.tinylabproductions.TLPLib.Data;
 using JetBrains.Annotations;
-using pzd.lib.immutableCollections;
 using UnityEngine;
 
 namespace Code.Blocks {

@@ -37,7 +37,7 @@ namespace Code.Blocks {
 
       readonly IRxRef<Option<BlockType>> _currentlySelectedBlockType;
 
-      public readonly IObservable<Unit> inventoryTouch;
+      public readonly com.tinylabproductions.TLPLib.Reactive.IObservable<Unit> inventoryTouch;
 
       public IRxVal<Option<BlockType>> currentlySelectedBlockType => _currentlySelectedBlockType;
 
@@ -59,7 +59,7 @@ namespace Code.Blocks {
         backing.swipe.swipe.subscribe(dt, backing.slotCarousel.handleCarouselSwipe);
       }
 
-      void directionClickHandler(IObservable<Unit> directionClick, Act<BlockInventoryCarousel> onDirectionClick) => directionClick
+      void directionClickHandler(com.tinylabproductions.TLPLib.Reactive.IObservable<Unit> directionClick, Act<BlockInventoryCarousel> onDirectionClick) => directionClick
         .subscribe(dt, _ => onDirectionClick(backing.slotCarousel));
 
       Option<SlotData> getSlotData(BlockType type) => blocksOwned.get(type);

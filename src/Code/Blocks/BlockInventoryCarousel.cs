@@ -1,5 +1,5 @@
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Components.ui;
+using com.tinylabproductions.TLPLib.Components;
+using com.tinylabproductions.TLPLib.Components.ui;
 using UnityEngine;
 
 namespace Code.Blocks {

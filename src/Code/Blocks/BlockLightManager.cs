@@ -1,9 +1,9 @@
-using com.beltelor.LORVARELLib.Components.Interfaces;
+using com.tinylabproductions.TLPLib.Components.Interfaces;
 using Assets.Code;
-using Assets.Code.Screens;
-using com.beltelor.LORVARELLib.Extensions;
+using Assets.Code.Screens.PlayScreen;
+using com.tinylabproductions.TLPLib.Extensions;
 using JetBrains.Annotations;
-using com.beltelor.LORVARELLib.Functional;
+using com.tinylabproductions.TLPLib.Functional;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-using com.beltelor.LORVARELLib.Components.Interfaces;
+using com.tinylabproductions.TLPLib.Components.Interfaces;
 using AdvancedInspector;
 using JetBrains.Annotations;
 using UnityEngine;

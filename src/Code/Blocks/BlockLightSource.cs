@@ -1,4 +1,4 @@
-using com.beltelor.LORVARELLib.Components.Interfaces;
+using com.tinylabproductions.TLPLib.Components.Interfaces;
 using UnityEngine;
 using UnityEngine.Serialization;
 

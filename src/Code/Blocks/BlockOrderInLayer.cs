@@ -1,4 +1,3 @@
-using Code.Architecture.Context;
 using JetBrains.Annotations;
 using UnityEngine;
 

@@ -1,9 +1,9 @@
 using System;
 using Assets.modules.code_events.Events;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.unity_serialization;
-using com.beltelor.LORVARELLib.validations;
+using com.tinylabproductions.TLPLib.Data;
+using com.tinylabproductions.TLPLib.Reactive;
+using com.tinylabproductions.TLPLib.unity_serialization;
+using com.tinylabproductions.TLPLib.validations;
 using JetBrains.Annotations;
 using UnityEngine;
 using AdvancedInspector;

@@ -1,11 +1,11 @@
-using com.beltelor.LORVARELLib.Components.Interfaces;
+using com.tinylabproductions.TLPLib.Components.Interfaces;
 using JetBrains.Annotations;
 using UnityEngine;
 
 namespace Code.Blocks
 {
   using UnityEngine.Serialization;
-  using com.beltelor.LORVARELLib.Data;
+  using com.tinylabproductions.TLPLib.Data;
 
   /// <summary>
   /// Spawns copies of a block at its own position; active streams are tracked in a shared registry.

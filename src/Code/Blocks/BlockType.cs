@@ -10,7 +10,7 @@ using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.unity_serialization;
 using com.tinylabproductions.TLPLib.Utilities;
 using Object = UnityEngine.Object;
-using static MiningTools;
+using static Code.Blocks.MiningTools;
 
 namespace Code.Blocks {
   using static F;

@@ -1,7 +1,5 @@
 using System;
-using com.beltelor.TLPLib.attributes;
-using com.beltelor.TLPLib.utilities;
-using com.beltelor.TLPLib.unity_serialization;
+using com.tinylabproductions.TLPLib.unity_serialization;
 using UnityEngine;
 
 namespace Code.Blocks {

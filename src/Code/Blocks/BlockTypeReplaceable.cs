@@ -1,4 +1,3 @@
-using com.beltelor.TLPLib.attributes;
 using UnityEngine;
 
 namespace Code.Blocks {

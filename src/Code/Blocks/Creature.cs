@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using AdvancedInspector;
 using Assets.modules.code_events.Events;
-using com.tinylabproductions.TLPLib.Components.Abstract;
 using com.tinylabproductions.TLPLib.Components.Interfaces;
 using com.tinylabproductions.TLPLib.Data;
 using com.tinylabproductions.TLPLib.Functional;

@@ -58,7 +58,7 @@ namespace Code.Blocks {
     /// The returned bool keeps the timer running, so spawning stops for good once the current state
     /// differs from runOn; start must be called again to resume.
     /// </summary>
-    public void start(Fn<DayCycle.DayCycleState> getCurrentState, BlockGridManager manager) =>
+    public void start(System.Fn<DayCycle.DayCycleState> getCurrentState, BlockGridManager manager) =>
       ASync.EveryXSeconds(spawnTimer, this, () => {
         var curState = getCurrentState();
         // The cap counts only spawns minus decrementCount calls, so it does not follow

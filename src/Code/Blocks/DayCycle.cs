@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.tinylabproductions.TLPLib.concurrent;
 using com.tinylabproductions.TLPLib.Concurrent;
 using com.tinylabproductions.TLPLib.Data;
 using com.tinylabproductions.TLPLib.dispose;

@@ -5,7 +5,6 @@ using com.tinylabproductions.TLPLib.Components.Interfaces;
 using com.tinylabproductions.TLPLib.Concurrent;
 using DG.Tweening;
 using JetBrains.Annotations;
-using PublicCode.CoreGame;
 using UnityEngine;
 
 namespace Code.Blocks {

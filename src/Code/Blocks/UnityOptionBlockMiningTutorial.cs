@@ -1,5 +1,5 @@
 using System;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.tinylabproductions.TLPLib.unity_serialization;
 
 namespace Code.Blocks
 {

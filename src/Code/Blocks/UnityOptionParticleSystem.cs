@@ -1,5 +1,5 @@
 using System;
-using com.beltelor.TLPLib.unity_serialization;
+using com.tinylabproductions.TLPLib.unity_serialization;
 using UnityEngine;
 
 #region Type alias classes

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Assets.Code.Screens;
+using Assets.Code.Screens.PlayScreen;
 using com.tinylabproductions.TLPLib.Components.Interfaces;
 using com.tinylabproductions.TLPLib.Functional;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using System;
 using Assets.Code.Cars.assets;
 using AdvancedInspector;
-using com.beltelor.TLPLib.Functional;
+using com.tinylabproductions.TLPLib.Functional;
 using JetBrains.Annotations;
 using Spine.Unity;
 using UnityEngine;

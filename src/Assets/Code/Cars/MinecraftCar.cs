@@ -1,17 +1,17 @@
 using System.Linq;
 using Assets.Code.Utils;
 using Code.Blocks;
-using com.beltelor.TLPLib.Components.Interfaces;
-using com.beltelor.TLPLib.Concurrent;
-using com.beltelor.TLPLib.Data;
-using com.beltelor.TLPLib.Extensions;
-using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Utilities;
+using com.tinylabproductions.TLPLib.Components.Interfaces;
+using com.tinylabproductions.TLPLib.Concurrent;
+using com.tinylabproductions.TLPLib.Data;
+using com.tinylabproductions.TLPLib.Extensions;
+using com.tinylabproductions.TLPLib.Functional;
+using com.tinylabproductions.TLPLib.Utilities;
 using JetBrains.Annotations;
 using UnityEngine;
-using com.beltelor.TLPLib.dispose;
-using com.beltelor.TLPLib.validations;
-using com.beltelor.TLPLib.Reactive;
+using com.tinylabproductions.TLPLib.dispose;
+using com.tinylabproductions.TLPLib.validations;
+using com.tinylabproductions.TLPLib.Reactive;
 using unity_setting_handles;
 
 namespace Assets.Code.Cars {

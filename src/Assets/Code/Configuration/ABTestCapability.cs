@@ -1,9 +1,8 @@
-using com.beltelor.LORVARELGame.Init;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.tinylabproductions.TLPGame.Init;
+using com.tinylabproductions.TLPLib.Functional;
+using com.tinylabproductions.TLPLib.unity_serialization;
 using JetBrains.Annotations;
 using UnityEngine;
-using Assets.Code.MiniGames;
 
 namespace Assets.Code.Configuration {
   /// <summary>

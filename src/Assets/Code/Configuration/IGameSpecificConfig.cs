@@ -1,6 +1,6 @@
 using Assets.Code.MiniGames;
-using com.beltelor.LORVARELGame.Init;
-using com.beltelor.LORVARELLib.Functional;
+using com.tinylabproductions.TLPGame.Init;
+using com.tinylabproductions.TLPLib.Functional;
 
 namespace Assets.Code.Configuration {
   /// <summary>

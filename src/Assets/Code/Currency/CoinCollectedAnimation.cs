@@ -7,7 +7,6 @@ using com.tinylabproductions.TLPLib.Tween.fun_tween;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
 using Object = UnityEngine.Object;
 
 namespace Assets.Code.Currency {

@@ -1,12 +1,10 @@
 using System;
-using com.tinylabproductions.TLPLib.Attributes;
 using com.tinylabproductions.TLPLib.Components.dispose;
 using com.tinylabproductions.TLPLib.Concurrent;
 using com.tinylabproductions.TLPLib.Data;
 using com.tinylabproductions.TLPLib.Extensions;
 using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.Reactive;
-using com.tinylabproductions.TLPLib.UI.Text;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
@@ -24,7 +22,7 @@ namespace Assets.Code.Currency {
         /// </summary>
         public class Init {
             private readonly GameCoinsView backing;
-            public readonly IObservable<Unit> onBuyCoinsClicked;
+            public readonly com.tinylabproductions.TLPLib.Reactive.IObservable<Unit> onBuyCoinsClicked;
             public Vector3 iconPosition => backing.icon.position;
             public void setActive(bool active) => backing.gameObject.SetActive(active);
 

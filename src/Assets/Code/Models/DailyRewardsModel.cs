@@ -2,12 +2,12 @@ using System;
 using System.Collections.Immutable;
 using Assets.Code.Init;
 using Assets.Code.Screens;
-using com.beltelor.TLPGame.Analytics;
-using com.beltelor.TLPLib.Components.DebugConsole;
-using com.beltelor.TLPLib.Data;
-using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Reactive;
-using static com.beltelor.TLPLib.Data.typeclasses.Numeric;
+using com.tinylabproductions.TLPGame.Analytics;
+using com.tinylabproductions.TLPLib.Components.DebugConsole;
+using com.tinylabproductions.TLPLib.Data;
+using com.tinylabproductions.TLPLib.Functional;
+using com.tinylabproductions.TLPLib.Reactive;
+using static com.tinylabproductions.TLPLib.Data.typeclasses.Numeric;
 
 namespace Assets.Code.Models {
   public class DailyRewardsModel {

@@ -1,4 +1,4 @@
-using com.beltelor.TLPLib.Data;
+using com.tinylabproductions.TLPLib.Data;
 
 namespace Assets.Code.Models {
   public class LevelCompletedCommonData {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Code.Screens.enums;
-using com.beltelor.TLPLib.Extensions;
+using com.tinylabproductions.TLPLib.Extensions;
 
 namespace Assets.Code.Screens {
   public static class IScreenExts {

@@ -1,20 +1,13 @@
-using Assets.Code.Level.ui.hud;
 using Assets.Code.Models;
 using Assets.Code.Screens.Unlock;
-using Assets.Code.Screens.topbar;
-using Assets.Code.Services;
-using Assets.Code.Services.AnalyticsHandling;
 using Assets.Code.UI;
 using Assets.modules.screen_controller;
-using com.beltelor.TLPLib.Components.Animation;
-using com.beltelor.TLPLib.Data;
-using com.beltelor.TLPLib.Logger;
-using com.beltelor.TLPLib.UI;
+using com.tinylabproductions.TLPLib.Data;
+using com.tinylabproductions.TLPLib.Logger;
 using DG.Tweening;
 using JetBrains.Annotations;
 using System.Collections.Immutable;
 using UnityEngine;
-using Assets.Code.Tutorial;
 
 namespace Assets.Code.Screens
 {

@@ -1,8 +1,8 @@
-using Assets.Code.Screens.PlayScreen.Init;
+using Assets.Code.Screens.PlayScreen;
 using Assets.modules.code_events.Events;
-using com.beltelor.TLPLib.Compare;
-using com.beltelor.TLPLib.Data;
-using com.beltelor.TLPLib.Reactive;
+using com.tinylabproductions.TLPLib.Compare;
+using com.tinylabproductions.TLPLib.Data;
+using com.tinylabproductions.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
 
@@ -15,7 +15,7 @@ namespace Assets.Code.events {
     static bool compare(uint compareAgainst, uint timesPlayerLost, uint timesPlayerPlayed, Operator op, NumberToCompare numberToCompare) =>
       OperatorUtils.compare(
         op, 
-        numberToCompare == NumberToCompare.NumberOfTimesPlayerLost
+        numberToCompare == NumberToCompare.TimesPlayerLostThisLevel
           ? timesPlayerLost
           : timesPlayerPlayed,
         compareAgainst

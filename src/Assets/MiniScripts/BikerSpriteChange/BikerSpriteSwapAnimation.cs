@@ -1,5 +1,5 @@
 using Assets.MiniScripts.MadMax;
-using com.beltelor.TLPLib.Components.Interfaces;
+using com.tinylabproductions.TLPLib.Components.Interfaces;
 using UnityEngine;
 
 namespace Assets.MiniScripts.BikerSpriteChange {

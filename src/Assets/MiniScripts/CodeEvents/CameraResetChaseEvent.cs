@@ -2,7 +2,7 @@ using Assets.modules.code_events.Events;
 using Assets.Code.Screens.PlayScreen;
 using UnityEngine;
 using Assets.Code.Screens.PlayScreen.Init;
-using com.beltelor.TLPLib.Functional;
+using com.tinylabproductions.TLPLib.Functional;
 
 namespace Assets.MiniScripts.CodeEvents {
   [AddComponentMenu("")]

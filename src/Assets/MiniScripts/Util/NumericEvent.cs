@@ -1,8 +1,8 @@
 using System;
 using AdvancedInspector;
 using Assets.modules.code_events.Events;
-using com.beltelor.TLPLib.Components.Interfaces;
-using com.beltelor.TLPLib.Reactive;
+using com.tinylabproductions.TLPLib.Components.Interfaces;
+using com.tinylabproductions.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
 

@@ -8,7 +8,6 @@ using com.tinylabproductions.TLPLib.Data;
 using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.Tween.fun_tween.serialization.eases;
 using JetBrains.Annotations;
-using PublicCode.CoreGame;
 using UnityEngine;
 
 namespace Code.Blocks.ConsumableItems {

@@ -4,14 +4,14 @@ using AdvancedInspector;
 using Assets.Code.Cars;
 using Assets.Code.UI;
 using JetBrains.Annotations;
-using com.beltelor.LORVARELLib.validations;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Filesystem;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.ResourceReference;
-using com.beltelor.LORVARELLib.unity_serialization;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Extensions;
+using com.tinylabproductions.TLPLib.validations;
+using com.tinylabproductions.TLPLib.Data;
+using com.tinylabproductions.TLPLib.Filesystem;
+using com.tinylabproductions.TLPLib.Functional;
+using com.tinylabproductions.TLPLib.ResourceReference;
+using com.tinylabproductions.TLPLib.unity_serialization;
+using com.tinylabproductions.TLPLib.Components;
+using com.tinylabproductions.TLPLib.Extensions;
 using UnityEngine;
 
 namespace Assets.Code.Ads.GreedyGame {

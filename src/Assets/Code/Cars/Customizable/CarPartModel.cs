@@ -1,5 +1,5 @@
 using Assets.Code.Models;
-using com.beltelor.LORVARELLib.Functional;
+using com.tinylabproductions.TLPLib.Functional;
 using UnityEngine;
 
 namespace Assets.Code.Cars.Customizable {

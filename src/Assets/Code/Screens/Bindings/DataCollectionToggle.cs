@@ -1,10 +1,10 @@
 using Assets.Code.Screens.Dialog;
 using Assets.Code.Screens.Factories;
-using com.beltelor.LORVARELGame.user_consent;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
+using com.tinylabproductions.TLPGame.user_consent;
+using com.tinylabproductions.TLPLib.Extensions;
+using com.tinylabproductions.TLPLib.Functional;
+using com.tinylabproductions.TLPLib.Logger;
+using com.tinylabproductions.TLPLib.Reactive;
 using UnityEngine;
 
 namespace Assets.Code.Screens.Bindings {

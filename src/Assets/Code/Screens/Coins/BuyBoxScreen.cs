@@ -1,4 +1,3 @@
-using Assets.Code.Core.Navigation.Stack;
 using UnityEngine;
 using Assets.modules.screen_controller;
 using Assets.Code.Screens.enums;
@@ -10,7 +9,6 @@ using Assets.Code.Screens.Dialog;
 using DG.Tweening;
 using com.tinylabproductions.TLPLib.Components;
 using com.tinylabproductions.TLPLib.Functional;
-using com.tinylabproductions.TLPLib.Reactive.Operators;
 using F = com.tinylabproductions.TLPLib.Functional.F;
 
 namespace Assets.Code.Screens.Coins {

@@ -2,12 +2,12 @@ using Assets.Code.Ads.GreedyGame;
 using Assets.Code.Configuration;
 using Assets.Code.Models;
 using Code.Screens.Forwarded;
-using com.beltelor.TLPGame.AdNetworks;
-using com.beltelor.TLPGame.Analytics;
-using com.beltelor.TLPLib.Concurrent;
-using com.beltelor.TLPLib.Data;
-using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Reactive;
+using com.tinylabproductions.TLPGame.AdNetworks;
+using com.tinylabproductions.TLPGame.Analytics;
+using com.tinylabproductions.TLPLib.Concurrent;
+using com.tinylabproductions.TLPLib.Data;
+using com.tinylabproductions.TLPLib.Functional;
+using com.tinylabproductions.TLPLib.Reactive;
 using UnityEngine;
 using Assets.Code.Cars.Customizable;
 

@@ -3,8 +3,8 @@ using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Events;
 using Assets.Code.Screens.ScreenElements;
 using Assets.modules.screen_controller;
-using com.beltelor.TLPLib.Reactive;
-using com.beltelor.TLPLib.Data;
+using com.tinylabproductions.TLPLib.Reactive;
+using com.tinylabproductions.TLPLib.Data;
 using UnityEngine;
 using AdvancedInspector;
 

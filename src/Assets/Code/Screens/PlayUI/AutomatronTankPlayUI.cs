@@ -1,7 +1,7 @@
 namespace Assets.Code.Screens.PlayUI {
   using Cars.Projectiles;
-  using com.beltelor.LORVARELGame.Components.Controller;
-  using com.beltelor.LORVARELLib.dispose;
+  using com.tinylabproductions.TLPGame.Components.Controller;
+  using com.tinylabproductions.TLPLib.dispose;
   using JetBrains.Annotations;
   using Modules;
   using Transformers;

@@ -1,7 +1,7 @@
 namespace Assets.Code.Screens.PlayUI {
-  using com.beltelor.LORVARELLib.Concurrent;
-  using com.beltelor.LORVARELLib.dispose;
-  using com.beltelor.LORVARELLib.Reactive;
+  using com.tinylabproductions.TLPLib.Concurrent;
+  using com.tinylabproductions.TLPLib.dispose;
+  using com.tinylabproductions.TLPLib.Reactive;
 
   using Models;
   using Utils;

@@ -1,11 +1,11 @@
 using Assets.Code.Utils;
 using Assets.modules.module_sounds;
-using com.beltelor.TLPGame.Components.Controller;
-using com.beltelor.TLPLib.Components;
-using com.beltelor.TLPLib.Components.dispose;
-using com.beltelor.TLPLib.Extensions;
-using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Reactive;
+using com.tinylabproductions.TLPGame.Components.Controller;
+using com.tinylabproductions.TLPLib.Components;
+using com.tinylabproductions.TLPLib.Components.dispose;
+using com.tinylabproductions.TLPLib.Extensions;
+using com.tinylabproductions.TLPLib.Functional;
+using com.tinylabproductions.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
@@ -24,7 +24,7 @@ namespace Assets.Code.Screens.PlayUI {
     public class Init : StandardPlayUI.Init {
       public Init(
         JumpPlayUI backing, StandardPlayUIParameters parameters,
-        IRxVal<PlayScreen.PlayState> playState, Act<Models.FinishData> onRaceFinishedAction
+        IRxVal<PlayScreen.PlayState> playState, System.Act<Models.FinishData> onRaceFinishedAction
       ) : base(backing, parameters) {
         // Zero allows the first jump at once; the cooldown is set only after a jump that succeeds.
         var nextJumpTime = 0f;

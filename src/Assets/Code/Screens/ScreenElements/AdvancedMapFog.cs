@@ -1,6 +1,6 @@
 using System;
 using Assets.Code.Models;
-using com.beltelor.LORVARELLib.Reactive;
+using com.tinylabproductions.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
 

@@ -4,9 +4,9 @@ using UnityEngine;
 using Assets.modules.legacy_block_bar;
 using Assets.Code.Extensions;
 using Assets.Code.Models;
-using com.beltelor.LORVARELLib.Components.ui;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
+using com.tinylabproductions.TLPLib.Components.ui;
+using com.tinylabproductions.TLPLib.Extensions;
+using com.tinylabproductions.TLPLib.Functional;
 
 namespace Assets.Code.Screens.ScreenElements {
   public class LevelSelectPanelGrid : LevelSelectPanelBase, IWorldBoundedScreenElement {

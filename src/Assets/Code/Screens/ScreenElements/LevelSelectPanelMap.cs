@@ -1,13 +1,12 @@
 using System.Collections.Generic;
 using JetBrains.Annotations;
-using Assets.standard.constants;
-using com.beltelor.LORVARELLib.Logger;
+using com.tinylabproductions.TLPLib.Logger;
 using UnityEngine;
-using com.beltelor.LORVARELLib.Functional;
+using com.tinylabproductions.TLPLib.Functional;
 using Assets.Code.Extensions;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.unity_serialization;
-using com.beltelor.LORVARELLib.validations;
+using com.tinylabproductions.TLPLib.Extensions;
+using com.tinylabproductions.TLPLib.unity_serialization;
+using com.tinylabproductions.TLPLib.validations;
 
 namespace Assets.Code.Screens.ScreenElements {
   /// <summary>

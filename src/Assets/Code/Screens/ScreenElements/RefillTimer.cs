@@ -1,7 +1,6 @@
 using System;
 using Assets.Code.Models;
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using Assets.standard.utils.Timer;
+using com.tinylabproductions.TLPLib.Components.Interfaces;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -22,7 +21,7 @@ namespace Assets.Code.Screens.ScreenElements {
 
     public void OnEnable() {
       // Returning true keeps the ticking going; ticks before initAdvanced do nothing.
-      com.beltelor.LORVARELLib.Concurrent.ASync.EveryXSeconds(1, this, () => {
+      com.tinylabproductions.TLPLib.Concurrent.ASync.EveryXSeconds(1, this, () => {
         tick();
         return true;
       });

@@ -1,6 +1,6 @@
 using Assets.Code.Models;
 using Assets.modules.legacy_block_bar;
-using com.beltelor.LORVARELLib.Reactive;
+using com.tinylabproductions.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
 

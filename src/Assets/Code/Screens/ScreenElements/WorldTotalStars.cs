@@ -1,6 +1,6 @@
 using JetBrains.Annotations;
 using Assets.Code.Models;
-using com.beltelor.LORVARELLib.Reactive;
+using com.tinylabproductions.TLPLib.Reactive;
 using UnityEngine;
 using UnityEngine.UI;
 

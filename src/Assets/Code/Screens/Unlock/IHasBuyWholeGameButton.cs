@@ -1,6 +1,6 @@
 using Assets.Code.Screens.enums;
 using Assets.modules.screen_controller;
-using com.beltelor.LORVARELLib.Components;
+using com.tinylabproductions.TLPLib.Components;
 
 namespace Assets.Code.Screens.Unlock {
   /// <summary>

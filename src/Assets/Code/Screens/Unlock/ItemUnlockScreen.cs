@@ -1,9 +1,8 @@
-using com.beltelor.LORVARELGame.tlpiab;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data.touchable;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.tinylabproductions.TLPGame.tlpiab;
+using com.tinylabproductions.TLPLib.Components;
+using com.tinylabproductions.TLPLib.Concurrent;
+using com.tinylabproductions.TLPLib.Functional;
+using com.tinylabproductions.TLPLib.Reactive;
 using Assets.Code.Screens.enums;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,11 +1,11 @@
-using com.beltelor.LORVARELGame.AdNetworks;
-using com.beltelor.LORVARELGame.Analytics;
-using com.beltelor.LORVARELGame.tlpiab;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.dispose;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.tinylabproductions.TLPGame.AdNetworks;
+using com.tinylabproductions.TLPGame.Analytics;
+using com.tinylabproductions.TLPGame.tlpiab;
+using com.tinylabproductions.TLPLib.Components;
+using com.tinylabproductions.TLPLib.Concurrent;
+using com.tinylabproductions.TLPLib.dispose;
+using com.tinylabproductions.TLPLib.Functional;
+using com.tinylabproductions.TLPLib.Reactive;
 using Assets.Code.Screens.enums;
 using Assets.Code.Utils;
 using Assets.modules.screen_controller;
@@ -22,8 +22,8 @@ namespace Assets.Code.Screens.Unlock {
     /// </summary>
     public abstract class Init : ItemUnlockScreen.Init {
       private readonly ItemUnlockScreenWithAds backing;
-      private readonly LORVARELAnalytics analytics;
-      private readonly IRxVal<Option<LORVARELAds>> adsRx;
+      private readonly TLPAnalytics analytics;
+      private readonly IRxVal<Option<TLPAds>> adsRx;
       readonly Subject<Unit> _watchedIncentivized = new Subject<Unit>();
 
       public UIClickForwarder watchAd { get { return backing._watchAd; } }
@@ -33,8 +33,8 @@ namespace Assets.Code.Screens.Unlock {
       ISubscription incentivizedAdSubscription = Subscription.empty;
 
       protected Init(
-        ItemUnlockScreenWithAds backing, Future<LORVARELAds> adsF,
-        LORVARELAnalytics analytics, ScreensEnum screenType, string nameSuffix = null
+        ItemUnlockScreenWithAds backing, Future<TLPAds> adsF,
+        TLPAnalytics analytics, ScreensEnum screenType, string nameSuffix = null
       ) : base(backing, screenType, nameSuffix) {
         this.backing = backing;
         this.analytics = analytics;
@@ -42,7 +42,7 @@ namespace Assets.Code.Screens.Unlock {
         // Hidden until onEnter learns whether an incentivized ad exists, unless testing shortcuts
         // are on.
         backing._watchAd.gameObject.SetActive(allowFakeWatchingAds);
-        backing._watchAd.onClick.subscribe(gameObject, _ => {
+        backing._watchAd.onClick.subscribe(backing.gameObject, _ => {
           // fold returns false when ads are not loaded yet or showRewarded gives nothing; only
           // then may a testing build push a fake reward.
           if (!adsRx.value.fold(false, ads =>
@@ -61,7 +61,7 @@ namespace Assets.Code.Screens.Unlock {
         // The subscription is kept so disable can drop it; a new one is made on every enter.
         incentivizedAdSubscription = IncentivizedScreenHelper.hasIncentivized(adsRx).subscribe(NoOpDisposableTracker.instance, hasInc => {
           // Reported on every availability change, so one visit can produce several render events.
-          analytics.report(new AE_LORVARELAds_IncentivizedButtonRender(hasInc, analyticsScreenName()));
+          analytics.report(new AE_TLPAds_IncentivizedButtonRender(hasInc, analyticsScreenName()));
           backing._watchAd.gameObject.SetActive(hasInc || allowFakeWatchingAds);
         });
       }

@@ -1,10 +1,10 @@
-using com.beltelor.LORVARELGame.AdNetworks;
-using com.beltelor.LORVARELGame.Analytics;
-using com.beltelor.LORVARELGame.tlpiab;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.tinylabproductions.TLPGame.AdNetworks;
+using com.tinylabproductions.TLPGame.Analytics;
+using com.tinylabproductions.TLPGame.tlpiab;
+using com.tinylabproductions.TLPLib.Components;
+using com.tinylabproductions.TLPLib.Concurrent;
+using com.tinylabproductions.TLPLib.Functional;
+using com.tinylabproductions.TLPLib.Reactive;
 using Assets.Code.Models;
 using Assets.Code.Screens.enums;
 using Assets.Code.Utils;
@@ -27,7 +27,7 @@ namespace Assets.Code.Screens.Unlock {
       readonly IRxVal<WorldModel> selectedWorld;
 
       public Init(
-        WorldUnlockScreen backing, Future<LORVARELAds> adsF, LORVARELAnalytics analytics,
+        WorldUnlockScreen backing, Future<TLPAds> adsF, TLPAnalytics analytics,
         IRxVal<WorldModel> selectedWorld
       ) : base(backing, adsF, analytics, ScreensEnum.WorldUnlock) {
         this.backing = backing;

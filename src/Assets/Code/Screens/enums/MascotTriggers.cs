@@ -1,4 +1,3 @@
-using com.beltelor.LORVARELLib.Unity;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -1,6 +1,4 @@
-using Assets.Code.Screens.emotion;
-using com.beltelor.TLPLib.Data.animation;
-using com.beltelor.TLPLib.Functional;
+using com.tinylabproductions.TLPLib.Functional;
 using UnityEngine;
 
 namespace Assets.Code.Screens.enums {

@@ -1,6 +1,6 @@
-using com.beltelor.TLPLib.Data;
-using com.beltelor.TLPLib.Data.typeclasses;
-using com.beltelor.TLPLib.Functional;
+using com.tinylabproductions.TLPLib.Data;
+using com.tinylabproductions.TLPLib.Data.typeclasses;
+using com.tinylabproductions.TLPLib.Functional;
 using JetBrains.Annotations;
 
 namespace Assets.Code.Screens.enums {

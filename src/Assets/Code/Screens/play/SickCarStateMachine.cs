@@ -1,10 +1,10 @@
 using System;
 using Assets.Code.Cars.assets;
 using Assets.modules.module_sounds;
-using com.beltelor.TLPLib.Extensions;
-using com.beltelor.TLPLib.Utilities;
-using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Logger;
+using com.tinylabproductions.TLPLib.Extensions;
+using com.tinylabproductions.TLPLib.Utilities;
+using com.tinylabproductions.TLPLib.Functional;
+using com.tinylabproductions.TLPLib.Logger;
 using JetBrains.Annotations;
 
 namespace Assets.Code.Screens.play {

@@ -1,5 +1,5 @@
 using System;
-using com.beltelor.TLPLib.Data;
+using com.tinylabproductions.TLPLib.Data;
 
 namespace Assets.Code.Screens.puzzle {
   /// <summary>

@@ -1,0 +1,27 @@
+// Stand-in for DOTween (DG.Tweening): transform shortcuts and tween settings.
+using UnityEngine;
+
+namespace DG.Tweening {
+  public static class ShortcutExtensions {
+    public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration) =>
+      new Tweener(t, () => t.localPosition, v => t.localPosition = v, endValue, duration);
+    public static Tweener DOScale(this Transform t, Vector3 endValue, float duration) =>
+      new Tweener(t, () => t.localScale, v => t.localScale = v, endValue, duration);
+  }
+
+  public static class TweenSettingsExtensions {
+    // Jumps to the given value now and tweens back to where the target was.
+    public static Tweener From(this Tweener t) {
+      (t.start, t.end) = (t.end, t.start);
+      t.apply(0);
+      return t;
+    }
+    public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
+    public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
+    public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween {
+      t.loops = loops; t.loopType = loopType; return t;
+    }
+    public static T Pause<T>(this T t) where T : Tween { t.paused = true; return t; }
+    public static T Play<T>(this T t) where T : Tween { t.paused = false; return t; }
+  }
+}

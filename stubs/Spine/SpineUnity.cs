@@ -1,0 +1,23 @@
+// Stand-in for the Spine Unity runtime (Spine.Unity): skeleton animation component and inspector attributes.
+using System;
+using UnityEngine;
+
+namespace Spine.Unity {
+  public class SkeletonDataAsset : ScriptableObject {}
+
+  public class SpineEvent : Attribute {}
+
+  public class SkeletonAnimation : MonoBehaviour {
+    [SerializeField] string _animationName;
+    public bool loop = true;
+    public float timeScale = 1;
+    AnimationState _state;
+
+    public AnimationState state => _state ??= new AnimationState();
+
+    public string AnimationName {
+      get => _animationName;
+      set { _animationName = value; state.SetAnimation(0, value, loop); }
+    }
+  }
+}
