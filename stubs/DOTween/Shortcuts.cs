@@ -17,10 +17,6 @@ namespace DG.Tweening {
       return t;
     }
     public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-    public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
-    public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween {
-      t.loops = loops; t.loopType = loopType; return t;
-    }
     public static T Pause<T>(this T t) where T : Tween { t.paused = true; return t; }
     public static T Play<T>(this T t) where T : Tween { t.paused = false; return t; }
   }

@@ -6,12 +6,9 @@ using UnityEngine;
 namespace DG.Tweening {
   public delegate void TweenCallback();
   public enum Ease { Linear, InQuad, OutQuad, InOutQuad }
-  public enum LoopType { Restart, Yoyo }
 
   public abstract class Tween {
     internal float duration, elapsed;
-    internal int loops = 1;
-    internal LoopType loopType;
     internal Ease ease = Ease.OutQuad;
     internal bool paused, killed;
     internal TweenCallback onComplete;
@@ -33,12 +30,8 @@ namespace DG.Tweening {
       if (killed || !targetAlive) return false;
       if (paused) return true;
       elapsed += dt;
-      var t = duration <= 0 ? float.MaxValue : elapsed / duration;
-      var cycle = (int) Math.Min(Math.Floor(t), int.MaxValue);
-      var done = loops >= 0 && cycle >= Math.Max(loops, 1);
-      var frac = done ? 1f : t - cycle;
-      var backwards = loopType == LoopType.Yoyo && (done ? Math.Max(loops, 1) - 1 : cycle) % 2 == 1;
-      apply(eval(ease, backwards ? 1 - frac : frac));
+      var done = elapsed >= duration;
+      apply(eval(ease, done ? 1 : elapsed / duration));
       if (!done) return true;
       killed = true;
       onComplete?.Invoke();

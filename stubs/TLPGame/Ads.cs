@@ -1,5 +1,4 @@
 // Stand-in for the studio's game library (com.tinylabproductions.TLPGame.AdNetworks): ads; none to show unless a test gives one.
-using System.Collections.Generic;
 using com.tinylabproductions.TLPLib.Concurrent;
 using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.Reactive;
@@ -12,7 +11,6 @@ namespace com.tinylabproductions.TLPGame.AdNetworks {
 
   public class TLPAds {
     readonly RxRef<Option<bool>> loaded = new RxRef<Option<bool>>(F.none<bool>());
-    public readonly List<string> rewardedShown = new List<string>();
     public IRxVal<bool> hasRewarded => loaded.map(o => o.isSome);
 
     // Test-only: a rewarded ad is loaded; showing it reports the video as watched or not.
@@ -21,7 +19,6 @@ namespace com.tinylabproductions.TLPGame.AdNetworks {
     public Option<RewardedResult> showRewarded(string placement) {
       foreach (var watched in loaded.value) {
         loaded.value = F.none<bool>();
-        rewardedShown.Add(placement);
         var f = Future<bool>.async(out var p);
         p.complete(watched);
         return F.some(new RewardedResult(f));

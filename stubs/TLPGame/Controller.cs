@@ -7,7 +7,8 @@ namespace com.tinylabproductions.TLPGame.Components.Controller {
   }
 
   public class PlayerActions {
-    public readonly ControllerButton x = new ControllerButton(), y = new ControllerButton();
+    public readonly ControllerButton x = new ControllerButton(), y = new ControllerButton(),
+      right = new ControllerButton(), left = new ControllerButton();
   }
 
   public class ControllerButton {

@@ -25,7 +25,6 @@ namespace com.tinylabproductions.TLPLib.Concurrent {
     public bool isCompleted => _value.isSome;
 
     public static Future<A> successful(A a) => new Future<A> { _value = F.some(a) };
-    public static Future<A> unfulfilled => new Future<A>();
     public static Future<A> async(out Promise<A> promise) {
       var f = new Future<A>();
       promise = new P(f);
@@ -52,12 +51,6 @@ namespace com.tinylabproductions.TLPLib.Concurrent {
       listeners.Add(act);
       return new Subscription(() => listeners.Remove(act));
     }
-    public Future<B> map<B>(Fn<A, B> f) => flatMap(a => Future<B>.successful(f(a)));
-    public Future<B> flatMap<B>(Fn<A, Future<B>> f) {
-      var result = Future<B>.async(out var p);
-      onComplete(a => f(a).onComplete(p.complete));
-      return result;
-    }
     public IRxVal<Option<A>> toRxVal() {
       var rx = new RxRef<Option<A>>(_value);
       onComplete(a => rx.value = F.some(a));
@@ -68,7 +61,6 @@ namespace com.tinylabproductions.TLPLib.Concurrent {
 
   public static class Future {
     public static Future<A> successful<A>(A a) => Future<A>.successful(a);
-    public static Future<A> unfulfilled<A>() => Future<A>.unfulfilled;
     // Completes with all values, in order, once every future has.
     public static Future<A[]> sequence<A>(IEnumerable<Future<A>> futures) {
       var all = futures.ToArray();

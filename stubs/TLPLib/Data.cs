@@ -121,7 +121,6 @@ namespace com.tinylabproductions.TLPLib.Data {
   public class ActiveInstanceTracker<A> {
     readonly List<A> _active = new List<A>();
     readonly List<(Act<A> onEnable, Act<A> onDisable)> listeners = new List<(Act<A>, Act<A>)>();
-    public IReadOnlyList<A> active => _active;
     public void onEnable(A a) {
       _active.Add(a);
       foreach (var l in listeners.ToArray()) l.onEnable(a);
@@ -188,7 +187,6 @@ namespace com.tinylabproductions.TLPLib.Data {
     protected override A read() =>
       PlayerPrefs.HasKey(key) ? rw.deserialize(PlayerPrefs.GetString(key)).getOrElse(defaultValue) : defaultValue;
     protected override void write(A a) => PlayerPrefs.SetString(key, rw.serialize(a));
-    public void save() => PlayerPrefs.Save();
     public override string ToString() => $"PrefVal({key}: {value})";
   }
 

@@ -11,7 +11,6 @@ namespace com.tinylabproductions.TLPLib.dispose {
 
   public class DisposableTracker : IDisposableTracker, IDisposable {
     readonly List<IDisposable> list = new List<IDisposable>();
-    public int count => list.Count;
     public void track(IDisposable a) => list.Add(a);
     public void Dispose() {
       var all = list.ToArray();

@@ -102,6 +102,11 @@ namespace com.tinylabproductions.TLPLib.Extensions {
     public static Option<V> get<K, V>(this IDictionary<K, V> d, K key) => d.TryGetValue(key, out var v) ? F.some(v) : Option<V>.None;
   }
 
+  public static class EnumExts {
+    // Whether every flag set in flag is set in flags.
+    public static bool contains<A>(this A flags, A flag) where A : struct, Enum => flags.HasFlag(flag);
+  }
+
   public static class StringExts {
     public static string joinOpt(this string s, Option<string> other, string separator) =>
       other.fold(s, o => s + separator + o);

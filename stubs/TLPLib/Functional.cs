@@ -62,7 +62,6 @@ namespace com.tinylabproductions.TLPLib.Functional {
     Either(A left, B right, bool isRight) { this.left = left; this.right = right; this.isRight = isRight; }
     public static Either<A, B> Left(A a) => new Either<A, B>(a, default, false);
     public static Either<A, B> Right(B b) => new Either<A, B>(default, b, true);
-    public bool isLeft => !isRight;
     public Option<A> leftValue => isRight ? Option<A>.None : new Option<A>(left);
     public Option<B> rightValue => isRight ? new Option<B>(right) : Option<B>.None;
     public C fold<C>(Fn<A, C> onLeft, Fn<B, C> onRight) => isRight ? onRight(right) : onLeft(left);
@@ -89,7 +88,6 @@ namespace com.tinylabproductions.TLPLib.Functional {
     Fn<A> init;
     A value;
     public LazyVal(Fn<A> init) { this.init = init; }
-    public bool isCompleted => init == null;
     public A strict {
       get {
         if (init != null) { var f = init; value = f(); init = null; }

@@ -11,7 +11,6 @@ using UnityEngine;
 
 namespace com.tinylabproductions.TLPLib.Reactive {
   public interface ISubscription : IDisposable {
-    bool isSubscribed { get; }
     void unsubscribe();
   }
 
@@ -19,7 +18,6 @@ namespace com.tinylabproductions.TLPLib.Reactive {
     public static readonly ISubscription empty = new Subscription(() => {});
     Action onUnsubscribe;
     public Subscription(Action onUnsubscribe) { this.onUnsubscribe = onUnsubscribe; }
-    public bool isSubscribed => onUnsubscribe != null;
     public void unsubscribe() {
       var f = onUnsubscribe;
       onUnsubscribe = null;
@@ -32,6 +30,8 @@ namespace com.tinylabproductions.TLPLib.Reactive {
 
   public interface IObservable<out A> {
     ISubscription subscribe(IDisposableTracker tracker, Act<A> onEvent);
+    // also reached without importing this namespace (LevelSelectPanelGrid)
+    ISubscription subscribe(GameObject tracker, Act<A> onEvent) => subscribe(tracker.asDisposableTracker(), onEvent);
   }
 
   public class Observable<A> : IObservable<A> {

@@ -95,9 +95,7 @@ namespace com.tinylabproductions.TLPLib.Tween.fun_tween {
 
     public class Builder {
       readonly List<(float, TweenTimelineElement)> elements = new List<(float, TweenTimelineElement)>();
-      public float totalDuration => elements.Select(e => e.Item1 + e.Item2.duration).DefaultIfEmpty(0).Max();
       public Builder insert(float at, TweenTimelineElement e) { elements.Add((at, e)); return this; }
-      public Builder append(TweenTimelineElement e) => insert(totalDuration, e);
       public TweenTimeline build() => new TweenTimeline(elements.ToArray());
     }
   }

@@ -32,6 +32,7 @@ namespace UnityEngine {
       behaviours.Clear(); coroutines.Clear(); toDestroy.Clear(); contacts.Clear(); scenes.Clear();
       scenes.Add(activeScene = new SceneData("Main"));
       Time.reset();
+      Input.reset();
       Random.InitState(0);
       Debug.logs.Clear();
       Gizmos.lines.Clear();

@@ -15,7 +15,8 @@ namespace UnityEngine {
     public static float unscaledTime => (float) unscaledNow;
     public static float realtimeSinceStartup => (float) unscaledNow;
     public static int frameCount { get; internal set; }
-    internal static void reset() { now = unscaledNow = 0; frameCount = 0; timeScale = 1; }
+    // the frame count runs on across resets, as it does for the whole life of a game
+    internal static void reset() { now = unscaledNow = 0; timeScale = 1; }
     internal static void advance() { now += deltaTime; unscaledNow += step; frameCount++; }
   }
 

@@ -1,7 +1,5 @@
 using System;
 using AdvancedInspector;
-using Assets.Code.Controllers.GameLogic.Inventory;
-using Code.Examples;
 using Assets.modules.code_events.Events;
 using com.tinylabproductions.TLPLib.Concurrent;
 using com.tinylabproductions.TLPLib.Components.Interfaces;

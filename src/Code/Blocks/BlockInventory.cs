@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Code.Views;
-using Code.Views.UI;
 using com.tinylabproductions.TLPLib.Components;
 using com.tinylabproductions.TLPLib.Components.Swiping;
 using com.tinylabproductions.TLPLib.dispose;

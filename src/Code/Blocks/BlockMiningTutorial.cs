@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using Code.Pokemon.Spawning;
-using Code.Tutorials;
 using com.tinylabproductions.TLPLib.Components.dispose;
 using com.tinylabproductions.TLPLib.Components.Forwarders;
 using com.tinylabproductions.TLPLib.Components.Interfaces;

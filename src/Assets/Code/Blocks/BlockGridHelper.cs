@@ -11,9 +11,9 @@ namespace Assets.Code.Blocks
         [SerializeField]
         private bool centerGrid = true;
         [SerializeField]
-        private float blockWidth;
+        internal float blockWidth;
         [SerializeField]
-        private float blockHeight;
+        internal float blockHeight;
         [SerializeField]
         private int columnCount;
         [SerializeField]

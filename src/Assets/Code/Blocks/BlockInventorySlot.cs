@@ -1,3 +1,4 @@
+using Code.Blocks;
 using com.tinylabproductions.TLPLib.Components;
 using com.tinylabproductions.TLPLib.Components.ui;
 using com.tinylabproductions.TLPLib.Extensions;

@@ -1,0 +1,3 @@
+namespace Assets.Code.MiniGames {
+  public class MiniGamesCfg {}
+}

@@ -1,0 +1,3 @@
+namespace Assets.Code.Screens {
+  public interface IScreen<A> : IScreen {}
+}

@@ -1,0 +1,5 @@
+namespace Assets.Code.Screens.PlayScreen {
+  public enum PlayState : byte {
+    PLAYING, FINISHED, FAILED
+  }
+}

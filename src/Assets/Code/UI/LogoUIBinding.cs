@@ -1,0 +1,5 @@
+using UnityEngine;
+
+namespace Assets.Code.UI {
+  public class LogoUIBinding : MonoBehaviour {}
+}

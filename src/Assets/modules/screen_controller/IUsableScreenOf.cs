@@ -1,0 +1,5 @@
+using Assets.Code.Screens;
+
+namespace Assets.modules.screen_controller {
+  public interface IUsableScreen<A> : IUsableScreen, IScreen<A> {}
+}

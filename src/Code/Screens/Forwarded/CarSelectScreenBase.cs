@@ -1,0 +1,7 @@
+using Assets.modules.screen_controller;
+
+namespace Code.Screens.Forwarded {
+  public abstract class CarSelectScreenBase : ScreenBehaviour {
+    public class Init {}
+  }
+}

@@ -1,0 +1,16 @@
+using com.tinylabproductions.TLPLib.Reactive;
+
+namespace UnityEngine.UI {
+  /// <summary>
+  /// A scroll rect that tells whether its content is wider than its view, so there is something to
+  /// scroll horizontally.
+  /// </summary>
+  public class CustomScrollRect : ScrollRect {
+    readonly RxRef<bool> _contentFitsHorizontal = new RxRef<bool>(false);
+    public IRxVal<bool> contentFitsHorizontal => _contentFitsHorizontal;
+
+    protected override void OnEnable() => Update();
+    void Update() => _contentFitsHorizontal.value =
+      content.rect.width > (viewport ? viewport : (RectTransform) transform).rect.width;
+  }
+}
