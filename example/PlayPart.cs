@@ -132,9 +132,9 @@ namespace Example {
 
     static void show() {
       foreach (var s in PlayScreen.instance) {
-        var car = (Car) s.car;
+        var car = s.car;
         Console.WriteLine($"  play: {s.playState.value}, car at {f(car.body.position)} speed {car.body.velocity.magnitude:0.0}" +
-          $"{(car.wheelsInAir.value ? " in the air" : "")}, health {car.healthOpt.fold("-", hp => hp.currentHealth.value.ToString())}," +
+          $"{(car is BaseCarWithWheels w && w.wheelsInAir.value ? " in the air" : "")}, health {car.healthOpt.fold("-", hp => hp.currentHealth.value.ToString())}," +
           $" camera {f(binding.gameCamera.transform.position)} ({s.chase.state})");
         var rock = Host.find("rock")?.GetComponent<SpriteRenderer>().sprite;
         if (rock) Console.WriteLine($"  rock {rock.name}, trees: {string.Join(" ", Program.obj("trees").transform.Cast<Transform>().Select(t => t.name))}," +
@@ -168,6 +168,9 @@ namespace Example {
       });
       Program.shows.Add(show);
       Program.commands["spine"] = a => Program.obj(a[0]).GetComponent<SkeletonAnimation>().state.raise(a[1]);
+      CarsPart.levels();
+      BlockPart.levels();
+      Blocks2Part.levels();
     }
   }
 }

@@ -4,6 +4,7 @@ namespace unity_setting_handles {
     public const string
       finish = "Finish",
       Enemy = "Enemy",
-      skateboard_obstacle = "skateboard_obstacle";
+      skateboard_obstacle = "skateboard_obstacle",
+      fire = "Fire";
   }
 }

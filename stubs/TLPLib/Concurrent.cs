@@ -94,6 +94,7 @@ namespace com.tinylabproductions.TLPLib.Concurrent {
     }
 
     public static Coroutine StartCoroutine(IEnumerator e) => start(helper, e);
+    public static Future<A> toFuture<A>(Reactive.IObservable<A> o) => o.toFuture();
     internal static Coroutine start(MonoBehaviour behaviour, IEnumerator e) {
       var c = behaviour.StartCoroutine(e);
       if (c != null) owners.AddOrUpdate(c, behaviour);

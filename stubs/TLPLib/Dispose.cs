@@ -5,7 +5,7 @@ using com.tinylabproductions.TLPLib.dispose;
 using UnityEngine;
 
 namespace com.tinylabproductions.TLPLib.dispose {
-  public interface IDisposableTracker {
+  public interface IDisposableTracker : IDisposable {
     void track(IDisposable a);
   }
 
@@ -22,6 +22,7 @@ namespace com.tinylabproductions.TLPLib.dispose {
   public class NoOpDisposableTracker : IDisposableTracker {
     public static readonly NoOpDisposableTracker instance = new NoOpDisposableTracker();
     public void track(IDisposable a) {}
+    public void Dispose() {}
   }
 }
 
@@ -30,6 +31,7 @@ namespace com.tinylabproductions.TLPLib.Components.dispose {
   public class GameObjectDisposeTracker : MonoBehaviour, IDisposableTracker {
     readonly DisposableTracker tracker = new DisposableTracker();
     public void track(IDisposable a) => tracker.track(a);
+    public void Dispose() => tracker.Dispose();
     void OnDestroy() => tracker.Dispose();
   }
 

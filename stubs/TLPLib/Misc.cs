@@ -11,6 +11,7 @@ namespace com.tinylabproductions.TLPLib.unity_serialization {
     [SerializeField] bool _isSome;
     [SerializeField] A _value;
     public Option<A> value => _isSome ? F.opt(_value) : Option<A>.None;
+    public static implicit operator Option<A>(UnityOption<A> o) => o.value;
     // For whoever builds the scene: sets the value.
     public UnityOption<A> set(Option<A> value) {
       _isSome = value.isSome;

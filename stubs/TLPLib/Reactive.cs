@@ -86,6 +86,8 @@ namespace com.tinylabproductions.TLPLib.Reactive {
       onEvent(value);
       return sub;
     }
+    // also reached without importing this namespace (CarAudio)
+    public ISubscription subscribe(GameObject tracker, Act<A> onEvent) => subscribe(tracker.asDisposableTracker(), onEvent);
     public ISubscription subscribeWithoutEmit(IDisposableTracker tracker, Act<A> onChange) => changes.subscribe(tracker, onChange);
     public override string ToString() => $"RxRef({value})";
   }
@@ -185,5 +187,13 @@ namespace com.tinylabproductions.TLPLib.Reactive {
       tracker.track(new Subscription(() => current?.stop()));
       return sub;
     }
+  }
+
+  // Pushes the collisions of its object: each enter and each frame's stay.
+  public class Collision2DObs : MonoBehaviour {
+    readonly Subject<Collision2D> _collisionEnterStay = new Subject<Collision2D>();
+    public IObservable<Collision2D> collisionEnterStay => _collisionEnterStay;
+    void OnCollisionEnter2D(Collision2D c) => _collisionEnterStay.push(c);
+    void OnCollisionStay2D(Collision2D c) => _collisionEnterStay.push(c);
   }
 }

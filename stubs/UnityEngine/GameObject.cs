@@ -87,5 +87,6 @@ namespace UnityEngine {
 
     public static GameObject FindGameObjectWithTag(string tag) =>
       Host.liveObjects().FirstOrDefault(go => go.CompareTag(tag));
+    public static GameObject[] FindGameObjectsWithTag(string tag) => Host.liveObjects().Where(go => go.CompareTag(tag)).ToArray();
   }
 }

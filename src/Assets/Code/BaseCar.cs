@@ -14,11 +14,21 @@ namespace Assets.Code {
   public abstract class BaseCar : MonoBehaviour {
     public enum DriveMode : byte { Nothing, AccelerateForward, AccelerateBackward }
 
-    public class CarInitData {}
+    public class CarInitData {
+      public readonly Option<SpecificInitData> specificInitData;
+      public CarInitData(Option<SpecificInitData> specificInitData) { this.specificInitData = specificInitData; }
+    }
+
+    /// <summary>What the chosen car brings to its init: its binding.</summary>
+    public class SpecificInitData {
+      public readonly Cars.CarBinding carBinding;
+      public SpecificInitData(Cars.CarBinding carBinding) { this.carBinding = carBinding; }
+    }
 
     [SerializeField, NotNull] Rigidbody2D _body;
     [SerializeField, CanBeNull] Collider2D head;
     [SerializeField] protected float tiltStrength = 50, maxTiltSpeed = 180;
+    [SerializeField, CanBeNull] CarAudio carAudio;
 
     public Rigidbody2D body => _body;
 
@@ -29,6 +39,18 @@ namespace Assets.Code {
     public IObservable<Unit> failure => _failure;
 
     public Option<PlayerHp> healthOpt { get; private set; } = F.none<PlayerHp>();
+    public virtual Option<ICarUsingLevelNumber> asCarUsingLevelNumber => F.none<ICarUsingLevelNumber>();
+    /// <summary>This car when it is the player's; its sprites are on its object.</summary>
+    public Option<BaseCar> maybePlayerCar { get; private set; } = F.none<BaseCar>();
+    public GameObject sprites => gameObject;
+    /// <summary>Set when the car's material is changed, which makes it sick.</summary>
+    public bool materialChanged { get; set; }
+    public bool flippedOver { get; protected set; }
+    readonly Subject<Unit> _onFixedUpdate = new Subject<Unit>();
+    protected IObservable<Unit> onFixedUpdate => _onFixedUpdate;
+    protected DriveMode lastDriveMode { get; private set; }
+    /// <summary>Whether the player has asked to drive yet.</summary>
+    protected bool startedDriving { get; private set; }
 
     bool initialized;
     DriveMode inputDriveMode;
@@ -36,6 +58,8 @@ namespace Assets.Code {
 
     public virtual void init(bool realPlayer, Option<PlayerHp> startingHealth, Option<CarInitData> carInitData) {
       healthOpt = startingHealth;
+      maybePlayerCar = realPlayer ? F.some(this) : F.none<BaseCar>();
+      if (carAudio) carAudio.init(this, null);
       foreach (var hp in healthOpt)
         hp.currentHealth.subscribe(gameObject, left => { if (left == 0) _failure.push(F.unit); });
       headHit.subscribe(gameObject, _ => {
@@ -49,11 +73,18 @@ namespace Assets.Code {
     public void setInput(DriveMode driveMode, float tilt) {
       inputDriveMode = driveMode;
       inputTilt = tilt;
+      if (driveMode != DriveMode.Nothing) startedDriving = true;
     }
 
     public void FixedUpdate() {
-      if (initialized) updatePhysicsInner(inputDriveMode, inputTilt);
+      if (!initialized) return;
+      updatePhysicsInner(inputDriveMode, updateTilt(inputTilt));
+      lastDriveMode = inputDriveMode;
+      if (carAudio) carAudio.fixedUpdate(inputDriveMode == DriveMode.AccelerateForward);
+      _onFixedUpdate.push(F.unit);
     }
+
+    protected virtual float updateTilt(float tilt) => tilt;
 
     protected abstract void updatePhysicsInner(DriveMode driveMode, float tilt);
 

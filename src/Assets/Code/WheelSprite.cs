@@ -4,7 +4,6 @@ using DG.Tweening;
 using Assets.Code.UI;
 using com.tinylabproductions.TLPLib.Data;
 using com.tinylabproductions.TLPLib.Reactive;
-using Assets.Code.BuyableUpgrades;
 
 
 namespace Assets.Code {

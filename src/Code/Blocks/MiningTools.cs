@@ -31,7 +31,7 @@ namespace Code.Blocks {
       }
     }
 
-    public static bool has(MiningTool type) => _list.value.Contains(type);
+    public static bool has(this MiningTool type) => _list.value.Contains(type);
     
     /// <summary>
     /// Adding an owned tool again leaves the set unchanged but still reassigns the saved value.

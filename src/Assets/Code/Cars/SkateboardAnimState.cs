@@ -12,6 +12,8 @@ namespace Assets.Code.Cars {
     Trick,
     AfterHitSway,
     KnockedDown,
-    StandingUp
+    StandingUp,
+    OnRailing,
+    OnRailingStunted
   }
 }

@@ -5,6 +5,7 @@ using Assets.Code.Screens.PlayScreen.Init;
 using Assets.Code.Screens.PlayUI;
 using Assets.MiniScripts.CodeEvents;
 using Assets.modules.screen_controller;
+using Code.Blocks;
 using com.tinylabproductions.TLPLib.Concurrent;
 using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.Reactive;
@@ -41,7 +42,12 @@ namespace Assets.Code.Screens.PlayScreen {
     public readonly Level level;
     public readonly BaseCar car;
     public readonly StandardPlayUI playUI;
+    /// <summary>A block-world level's grid, with the inventory in its play UI layout.</summary>
+    public readonly Option<BlockGridManager> blockGrid;
+    readonly Option<DayCycle> dayCycle;
     readonly StandardPlayUI.Init playUIInit;
+    /// <summary>The older block version's grid, while the level holds its grid helper.</summary>
+    readonly Option<Blocks.BlockGridManager> oldBlockGrid;
     readonly IRxRef<PlayState> _playState = RxRef.a(PlayState.PLAYING);
     public IRxVal<PlayState> playState => _playState;
     readonly Subject<LevelCompletedNormalData> _completed = new Subject<LevelCompletedNormalData>();
@@ -72,7 +78,16 @@ namespace Assets.Code.Screens.PlayScreen {
       initCar();
       playUI = Object.Instantiate(level.playUI, binding.transform, false);
       playUIInit = createPlayUI(new StandardPlayUIParameters(car, playState));
+      oldBlockGrid = F.opt(level.GetComponentInChildren<Blocks.BlockGridHelper>(true))
+        .map(helper => Blocks.BlockGridManager.createInstance(helper.blockWidth, helper.blockHeight));
       // The block world (MinecraftLevel) joins here: its grid manager, day cycle and inventory.
+      blockGrid = F.opt(level as MinecraftLevel).map(minecraftLevel => BlockGridManager.create(
+        binding.blockGridParameters, minecraftLevel.dayCycleBindings.creatureSpawners, playUI.GetComponentInChildren<BlockInventory>(), level
+      ));
+      dayCycle = blockGrid.map(grid => {
+        var cycle = ((MinecraftLevel) level).dayCycleBindings;
+        return new DayCycle(cycle.dayDuration, cycle.nightDuration, cycle.transitionDuration, cycle.creatureSpawners, grid, DayCycleTransitions.active);
+      });
 
       startTime = Time.time;
       startX = car.body.position.x;
@@ -86,11 +101,34 @@ namespace Assets.Code.Screens.PlayScreen {
       });
     }
 
-    /// <summary>Each kind of car is initialised here.</summary>
-    void initCar() => car.init(true, level.startingHealth, F.none<BaseCar.CarInitData>());
+    /// <summary>Each kind of car is initialised here, with the binding on the car's object.</summary>
+    void initCar() {
+      var data = F.opt(car.GetComponent<Cars.CarBinding>()).map(b => new BaseCar.CarInitData(F.some(new BaseCar.SpecificInitData(b))));
+      if (car is Cars.MinecraftCar minecraft) minecraft.init(true, level.startingHealth, data, level as MinecraftLevel);
+      else if (car is AdvancedCar advanced) advanced.initAdvanced(true, level.startingHealth, data, playState);
+      else if (car.asCarUsingLevelNumber.isSome) car.asCarUsingLevelNumber.get.init(true, level.startingHealth, data, levelParams.levelNumber);
+      else car.init(true, level.startingHealth, data);
+    }
 
     /// <summary>Each kind of play UI layout is created here.</summary>
-    StandardPlayUI.Init createPlayUI(StandardPlayUIParameters parameters) => new StandardPlayUI.Init(playUI, parameters);
+    StandardPlayUI.Init createPlayUI(StandardPlayUIParameters parameters) {
+      // The layouts start their frame loops on the shown screen.
+      gameObject.SetActive(true);
+      T inCar<T>() => car.GetComponentInChildren<T>();
+      switch (playUI) {
+        case JumpPlayUI jump:
+          return new JumpPlayUI.Init(jump, parameters, playState, finish => { if (!finish.won) finishState = LevelCompleteState.FinishedLost; });
+        case FirefighterPlayUI firefighter: return new FirefighterPlayUI.Init(firefighter, parameters);
+        case AutomatronTankPlayUI tank: return new AutomatronTankPlayUI.Init(
+          tank, inCar<Transformers.TransformingModule>(), inCar<Cars.Projectiles.CarSeekingProjectileBinding>(), parameters,
+          inCar<CarProjectileBinding>(), binding.gameCamera
+        );
+        case AutomatronsPlayUI automatrons: return new AutomatronsPlayUI.Init(
+          automatrons, inCar<Transformers.TransformingModule>(), inCar<Cars.Projectiles.CarSeekingProjectileBinding>(), parameters, binding.gameCamera
+        );
+        default: return new StandardPlayUI.Init(playUI, parameters);
+      }
+    }
 
     /// <summary>Moves from the offset now in use to the given one over its duration.</summary>
     public CameraOffsetData customCameraOffset {
@@ -120,6 +158,10 @@ namespace Assets.Code.Screens.PlayScreen {
         ? playerCamPos
         : chase.getCameraPos(camera.position, playerCamPos, Time.deltaTime);
       // The block world's touched cells go to mining and placing here.
+      foreach (var grid in blockGrid) {
+        if (Input.GetMouseButtonDown(0)) grid.touch(grid.worldToGridPos(binding.gameCamera.ScreenToWorldPoint(Input.mousePosition)));
+        if (Input.GetMouseButtonUp(0)) grid.release();
+      }
     }
 
     void end(PlayState endState) {
@@ -140,6 +182,10 @@ namespace Assets.Code.Screens.PlayScreen {
       base.disable();
       playUIInit.Dispose();
       Object.Destroy(playUI.gameObject);
+      foreach (var cycle in dayCycle) cycle.Dispose();
+      foreach (var grid in blockGrid) grid.Dispose();
+      // Its blocks leave the older version's grid before the grid goes.
+      foreach (var grid in oldBlockGrid) { level.gameObject.SetActive(false); grid.Dispose(); }
       Object.Destroy(level.gameObject);
       if (instance.isSome && instance.get == this) instance = F.none<PlayScreen>();
     }

@@ -1,3 +1,4 @@
+using Code.Blocks;
 using JetBrains.Annotations;
 using UnityEngine;
 
@@ -9,5 +10,7 @@ namespace Assets.Code.Screens.PlayScreen {
   public class PlayScreenBinding : MonoBehaviour {
     [NotNull] public Camera gameCamera;
     public Vector3 cameraOffset = new Vector3(0, 2, -10);
+    /// <summary>The block worlds' grid: block size, liquid and sand ticks, crafting table.</summary>
+    public BlockGridManagerParameters blockGridParameters = new BlockGridManagerParameters();
   }
 }

@@ -2,8 +2,6 @@ using UnityEngine;
 
 namespace Assets.modules.code_events.Events {
   public static class CodeEventExts {
-    public static A[] emptyArray<A>() => new A[0];
-
     /// <summary>Invokes the events in array order.</summary>
     public static void invoke(this CodeEvent[] events) {
       foreach (var e in events) e.onEvent();

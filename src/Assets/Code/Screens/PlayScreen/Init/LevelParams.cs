@@ -7,8 +7,10 @@ namespace Assets.Code.Screens.PlayScreen.Init {
   /// </summary>
   public class LevelParams {
     public readonly PrefVal<uint> timesPlayerLostThisLevel, timesPlayerPlayedThisLevel;
+    public readonly LevelNumber levelNumber;
 
     public LevelParams(WorldModel world, LevelId levelId) {
+      levelNumber = new LevelNumber(levelId);
       timesPlayerLostThisLevel = PrefVal.player.uinteger($"world-{world.name}-level-{levelId.id}-lost", 0);
       timesPlayerPlayedThisLevel = PrefVal.player.uinteger($"world-{world.name}-level-{levelId.id}-played", 0);
     }
