@@ -1,6 +1,5 @@
-// Block world 2, right of the block world's map: gems (*) to collect at (15,1) (17,1); a mining tutorial (on by
-// `tutorial`: stone (19,1) then wood (20,1), places (19,2) (20,2)); the finish at x 22; day 10 s, dusk and dawn 1 s,
-// night 6 s; pigs by day, enemy creepers by night (killed at dawn); a turret; the Minecraft car (`jump` toggles).
+// Block world 2, right of the block world's map: gems at (15,1) (17,1), a mining tutorial (`tutorial`), the finish at
+// x 22; day 10 s, dusk and dawn 1 s, night 6 s; pigs by day, creepers (enemies) by night; a turret; the Minecraft car.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -18,12 +17,11 @@ using unity_setting_handles;
 using UnityEngine;
 using UnityEngine.Events;
 using static Example.FoundationPart;
-using Object = UnityEngine.Object;
 using State = Code.Blocks.DayCycle.DayCycleState;
 
 namespace Example {
   public static class Blocks2Part {
-    /// <summary>Says its name, makes the scene's calls, then destroys its object after destroyAfter (if set).</summary>
+    // Says its name, makes the scene's calls, then destroys its object after destroyAfter (if set).
     public class Call : BlockPart.Said {
       public UnityEvent then = new UnityEvent();
       public float destroyAfter = -1;
@@ -35,10 +33,10 @@ namespace Example {
     }
 
     static CodeEvent[] said(GameObject p, string name) => new CodeEvent[] { add<BlockPart.Said>(p, name) };
-    static T at<T>(GameObject p, string name, float x, float y) where T : Component {
+    static T at<T>(GameObject p, string name, float x, float y, bool trigger = false) where T : Component {
       var c = add<T>(p, name);
       c.transform.localPosition = new Vector3(x, y, 0);
-      if (!(c is Collider2D)) c.gameObject.AddComponent<BoxCollider2D>().isTrigger = c is WaterFloatBoat;
+      (c.GetComponent<Collider2D>() ?? c.gameObject.AddComponent<BoxCollider2D>()).isTrigger = trigger;
       return c;
     }
 
@@ -46,32 +44,27 @@ namespace Example {
       var root = Host.prefab("minecraft-car");
       var body = root.AddComponent<Rigidbody2D>();
       (body.gravityScale, body.drag, body.inertia) = (0, 0.5f, 5);
-      add<BoxCollider2D>(root, "chassis").gameObject.layer = (int) Layers.Body;
+      at<BoxCollider2D>(root, "chassis", 0, 0).gameObject.layer = (int) Layers.Body;
       var pointer = Host.prefab("pointer").AddComponent<DirectionPointerBinding>();
-      add<SpriteRenderer>(pointer.gameObject, "pointer-sprite").sharedMaterial = new Material();
-      pointer.set("pointerRenderers", pointer.GetComponentsInChildren<Renderer>());
+      add<SpriteRenderer>(pointer.gameObject, "arrow").sharedMaterial = new Material();
       return root.AddComponent<MinecraftCar>().set("_body", body).set("head", add<CircleCollider2D>(root, "car-head"))
         .set("_leftWheel", at<Rigidbody2D>(root, "wheel-left", -1, -0.5f)).set("_rightWheel", at<Rigidbody2D>(root, "wheel-right", 1, -0.5f))
-        .set("_topFloaters", new[] { at<WaterFloatBoat>(root, "floater-top", 0, 0.5f) })
-        .set("_bottomFloaters", new[] { at<WaterFloatBoat>(root, "floater-bottom", 0, -0.5f) })
+        .set("_topFloaters", new[] { at<WaterFloatBoat>(root, "floater-top", 0, 0.5f, true) })
+        .set("_bottomFloaters", new[] { at<WaterFloatBoat>(root, "floater-bottom", 0, -0.5f, true) })
         .set("references", new[] { at<CarJumpColliderReference>(root, "car-feet", 0, -1) }).set("jumpForce", 500f)
-        .set("directionPointer", new DirectionPointerBinding.DirectionPointerBindingPrefab().set("_prefab", pointer))
-        .set("startedTrackingTargetDistance", 50f).set("targetTrackedDistance", 10f).set("insideTargetDistance", 2f).set("arrowDistanceFromCar", 2f);
+        .set("directionPointer", new DirectionPointerBinding.DirectionPointerBindingPrefab()
+          .set("_prefab", pointer.set("pointerRenderers", pointer.GetComponentsInChildren<Renderer>())));
     }
 
-    /// <summary>A creature with its body, a skeleton animated per state (idle, walking, die, hit), dying over 1 s.</summary>
+    // A creature with a skeleton animated per state (idle, walking, die, hit), dying over 1 s.
     public static Creature creature(string name, Creature.CreatureType type) {
       var root = Host.prefab(name);
       var body = at<Rigidbody2D>(root, name + "-body", 0, 0);
       body.gravityScale = 0;
-      var t = typeof(SimpleStateAgent);
-      var animType = t.GetNestedType("StateAnimation", BindingFlags.NonPublic);
-      var states = Enum.GetValues(t.GetNestedType("State", BindingFlags.NonPublic));
-      var anims = Array.CreateInstance(animType, states.Length);
-      for (var i = 0; i < states.Length; i++) {
-        var s = states.GetValue(i);
-        anims.SetValue(Activator.CreateInstance(animType).set("state", s).set("name", s.ToString().ToLower()).set("timeScale", 1f), i);
-      }
+      var (t, i) = (typeof(SimpleStateAgent), 0);
+      var anims = Array.CreateInstance(t.GetNestedType("StateAnimation", BindingFlags.NonPublic), 4);
+      foreach (var s in Enum.GetValues(t.GetNestedType("State", BindingFlags.NonPublic)))
+        anims.SetValue(Activator.CreateInstance(anims.GetType().GetElementType()).set("state", s).set("name", s.ToString().ToLower()).set("timeScale", 1f), i++);
       var agent = root.AddComponent<SimpleStateAgent>().set("body", body).set("spineAnimation", add<SkeletonAnimation>(root, name + "-skeleton"))
         .set("stateTime", new FRange(0.2f, 0.5f)).set("moveSpeed", 1f).set("stateAnimations", anims);
       var dies = root.AddComponent<Call>().set("destroyAfter", 1f);
@@ -83,7 +76,7 @@ namespace Example {
       add<CreatureSpawner>(root, name).set("_runOn", runOn).set("_killUponState", new DayCycle.DayCycleStateOption().set(kill))
         .set("creatures", new[] { c }).set("maxSpawnedCreatures", 2u).set("spawnTimer", 1f).set("distanceToSpawn", 30f);
 
-    /// <summary>Adds this part's pieces to the block world level, after <see cref="BlockPart.levels"/>.</summary>
+    // Adds this part's pieces to the block world level, after BlockPart.levels().
     public static void levels() {
       var root = MenuPart.main.worlds[0].data.levels[BlockPart.levelIndex];
       var gem = BlockPart.kind<Block, BlockTypeCraftable>("gem", '*', t => BlockPart.mineable(0.1f, t, 20, (MiningTools.MiningTool.Pickaxe, MiningTools.MiningTime.Short)));
@@ -92,18 +85,14 @@ namespace Example {
       foreach (var w in root.GetComponentsInChildren<LiquidBlock>(true).Append(BlockPart.types["water"].baseBlock))
         w.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
       at<BoxCollider2D>(root, "floor", 6, -2);
-      var finish = at<BoxCollider2D>(root, "block-finish", 22, -1);
-      (finish.isTrigger, finish.tag) = (true, Tags.finish);
+      at<BoxCollider2D>(root, "block-finish", 22, -1, true).tag = Tags.finish;
 
       var tut = child(root, "mining-tutorial");
       tut.SetActive(false);
       TutorialBlocks.BlocksWithEvents mine(int x, string name) => new TutorialBlocks.BlocksWithEvents()
         .set("_blockInScene", BlockPart.place(root, BlockPart.types[name.Substring(6)], x, 1)).set("_onBlockDestroyed", said(tut, name));
-      BlockPlacingTutorial.PlaceWithEvents spot(int x, string name) {
-        var place = child(tut, name).transform;
-        place.position = new Vector3(x, 2, 0);
-        return new BlockPlacingTutorial.PlaceWithEvents().set("_blockPlace", place).set("_whenBlockPlaced", said(tut, name + "-taken"));
-      }
+      BlockPlacingTutorial.PlaceWithEvents spot(int x, string name) => new BlockPlacingTutorial.PlaceWithEvents()
+        .set("_blockPlace", at<BoxCollider2D>(tut, name, x, 2, true).transform).set("_whenBlockPlaced", said(tut, name + "-taken"));
       var done = add<Call>(tut, "tutorial-done");
       var tutorial = tut.AddComponent<BlockMiningTutorial>().set("onTutorialComplete", new CodeEvent[] { done })
         .set("_tutorialBlocks", new TutorialBlocks().set("mineInOrder", true).set("_blocksWithEvents", new[] { mine(19, "mined-stone"), mine(20, "mined-wood") }))
@@ -115,35 +104,30 @@ namespace Example {
       dusk.gameObject.AddComponent<DayCycleTransitions>().set("_funTweenManager", dusk);
       var creeper = creature("creeper", Creature.CreatureType.Creeper);
       creeper.tag = Tags.Enemy;
-      var spawners = new[] {
-        spawner(root, "day-spawner", creature("pig", Creature.CreatureType.Pig), State.Day, F.none<State>()),
-        spawner(root, "night-spawner", creeper, State.Night, F.some(State.NightToDay))
-      };
-      var turret = at<BoxCollider2D>(root, "turret", 8, 7);
-      turret.isTrigger = true;
-      var gun = child(turret.gameObject, "turret-gun");
+      var gun = child(at<BoxCollider2D>(root, "turret", 8, 7, true).gameObject, "turret-gun");
       var reset = gun.AddComponent<DOTweenAnimation>();
       (reset.animationType, reset.duration) = (DOTweenAnimationType.LocalRotate, 0.5f);
-      turret.gameObject.AddComponent<Turret>().set("parent", gun.transform).set("shootTimer", 0.5f).set("onShotEvt", CodeEvent.empty)
+      gun.transform.parent.gameObject.AddComponent<Turret>().set("parent", gun.transform).set("shootTimer", 0.5f).set("onShotEvt", CodeEvent.empty)
         .set("projectile", Host.prefab("bolt")).set("shootPosition", gun.transform).set("resetPosition", reset);
-
       root.GetComponent<MinecraftLevel>().set("_car", car()).set("_miningTutorial", new UnityOptionBlockMiningTutorial().set(F.some(tutorial)))
         .set("_itemsToCollect", new MinecraftLevel.UnityOptionItemsToCollect().set(F.some(collect))).set("_dayCycleBindings", new DayCycleBindings()
-          .set("_dayDuration", 10f).set("_nightDuration", 6f).set("_transitionDuration", 1f).set("_creatureSpawners", spawners));
+          .set("_dayDuration", 10f).set("_nightDuration", 6f).set("_transitionDuration", 1f).set("_creatureSpawners", new[] {
+            spawner(root, "day-spawner", creature("pig", Creature.CreatureType.Pig), State.Day, F.none<State>()),
+            spawner(root, "night-spawner", creeper, State.Night, F.some(State.NightToDay))
+          }));
     }
 
     static string v(Vector3 p) => $"({p.x:0.#},{p.y:0.#})";
 
     static void show() {
       foreach (var s in PlayScreen.instance) if (s.car is MinecraftCar c) {
-        Console.WriteLine($"  minecraft car at {v(c.body.position)} velocity {v(c.body.velocity)} angle {c.body.rotation:0}, pointers: " + string.Join(" ",
-          c.GetComponentsInChildren<DirectionPointerBinding>(true).Select(p => p.gameObject.activeSelf
-            ? $"{v(p.transform.position)}<{p.transform.eulerAngles.z:0}@{p.GetComponentInChildren<Renderer>().material.color.a:0.##}" : "off")));
         var dusk = Program.obj("dusk").GetComponent<FunTweenManager>().manager;
         var gun = Program.obj("turret-gun").transform.eulerAngles;
-        Console.WriteLine($"  dusk tween {dusk.time:0.##}{(dusk.isPlaying ? dusk.forwards ? " forward" : " back" : "")}, turret y {gun.y:0} z {gun.z:0}," +
-          $" bolts {Object.FindObjectsOfType<Transform>().Count(t => t.name == "bolt(Clone)")}, creatures: " + string.Join(" ",
-          Object.FindObjectsOfType<Creature>().Select(k => $"{k.name}{v(k.bodyTransform.position)} {k.GetComponentInChildren<SkeletonAnimation>().AnimationName}")));
+        Console.WriteLine($"  minecraft car velocity {v(c.body.velocity)} angle {c.body.rotation:0}, pointers:" + string.Concat(c.GetComponentsInChildren
+          <DirectionPointerBinding>(true).Select(p => p.gameObject.activeSelf ? $" {v(p.transform.localPosition)}@{p.GetComponentInChildren<Renderer>().material.color.a:0.##}" : " off")) +
+          $"\n  dusk tween {dusk.time:0.##}{(dusk.isPlaying ? dusk.forwards ? " forward" : " back" : "")}, turret y {gun.y:0} z {gun.z:0}, bolts " +
+          UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == "bolt(Clone)") + ", creatures:" + string.Concat(UnityEngine.Object
+            .FindObjectsOfType<Creature>().Select(k => $" {k.name} {k.GetComponentInChildren<SkeletonAnimation>().AnimationName}")));
       }
     }
 

@@ -65,15 +65,15 @@ namespace Game.Tests {
       Host.step();
       var pointers = car.GetComponentsInChildren<DirectionPointerBinding>(true);
       Assert.Equal(new[] { true, true, false }, pointers.Select(p => p.gameObject.activeSelf));
-      // 9.2 away from the first gem, faded between 2 (0) and 10 (1), 2 out from the car
-      Assert.Equal(0.9f, pointers[0].GetComponentInChildren<Renderer>().material.color.a, 2);
-      Assert.Equal(2, Vector3.Distance(car.body.position, pointers[0].transform.position), 3);
+      // 11.2 away from the second gem, faded between 10 (0) and 25 (1), 10 out from the car
+      Assert.Equal(0.08f, pointers[1].GetComponentInChildren<Renderer>().material.color.a, 2);
+      Assert.Equal(10, Vector3.Distance(car.body.position, pointers[1].transform.position), 3);
       mine(15, 1, 0.2f);
       Assert.False(pointers[0].gameObject.activeSelf);
       Assert.False(heard("all-collected") || pointers[2].gameObject.activeSelf);
       mine(17, 1, 0.2f);
       Assert.True(heard("all-collected") && pointers[2].gameObject.activeSelf);
-      Assert.Equal(new Vector3(8, -1, 0), pointers[2].transform.position);
+      Assert.Equal(new Vector3(16, -1, 0), pointers[2].transform.position);
     }
 
     [Fact]
