@@ -124,6 +124,7 @@ namespace Game.Tests {
       Assert.Equal("die", skeleton.AnimationName);
       secs(1.02f);
       Assert.False(pig);
+      Assert.All(Object.FindObjectsOfType<CreatureSpawner>(), s => Assert.DoesNotContain(s.spawnedCreatures, c => ReferenceEquals(c, pig)));
       Assert.Single(creatures(Creature.CreatureType.Pig));
       // the spawner counted the loss, so it spawns again under its cap
       secs(1);

@@ -69,7 +69,7 @@ namespace Code.Blocks {
       instances.onDisable(this);
       foreach (var creatureSpawner in creatureSpawnerRef) {
         creatureSpawner.decrementCount();
-        creatureSpawner.spawnedCreatures.Remove(this);
+        creatureSpawner.spawnedCreatures = creatureSpawner.spawnedCreatures.Remove(this);
       }
     }
 

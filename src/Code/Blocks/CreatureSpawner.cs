@@ -35,7 +35,7 @@ namespace Code.Blocks {
     [Inspect, ReadOnly]
     int count = 0;
 
-    public ImmutableHashSet<Creature> spawnedCreatures { get; private set; } = ImmutableHashSet
+    public ImmutableHashSet<Creature> spawnedCreatures { get; set; } = ImmutableHashSet
       <Creature>.Empty;
 
     public DayCycle.DayCycleState runOn => _runOn;
