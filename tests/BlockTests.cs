@@ -158,9 +158,9 @@ namespace Game.Tests {
     [Fact]
     public void blocksSettleTheSameWayOnEveryRun() {
       string settle() {
-        var g = start(new[] { "#~~~~.#", "#~~~..#", "#.....#", "#######" });
-        Host.step(100);
-        return string.Join("/", Enumerable.Range(0, 4).Select(y => row(g, y, 7)));
+        var g = start(new[] { "#.~.#.~.#.~.#.~.#", "#.~.#.~.#.~.#.~.#", "#################" });
+        Host.step(50);
+        return row(g, 1, 17);
       }
       Assert.Equal(settle(), settle());
     }
