@@ -29,7 +29,7 @@ using Time_ = Code.Blocks.MiningTools.MiningTime;
 
 namespace Example {
   public static class BlockPart {
-    /// <summary>A scene's event target: says its name when fired.</summary>
+    // A scene's event target: says its name when fired.
     public class Said : CodeEvent {
       public static readonly List<string> heard = new List<string>();
       public override void onEvent() {
@@ -51,7 +51,7 @@ namespace Example {
       "##############"
     };
 
-    static CodeEvent[] said(GameObject parent, string name) => new CodeEvent[] { add<Said>(parent, name) };
+    public static CodeEvent[] said(GameObject parent, string name) => new CodeEvent[] { add<Said>(parent, name) };
 
     static UnityOptionBlockEffect effect(string name) => (UnityOptionBlockEffect) new UnityOptionBlockEffect()
       .set(F.some(Host.prefab(name).AddComponent<BlockEffect>().set("_duration", 0.5f)));
@@ -63,7 +63,7 @@ namespace Example {
       return new Mineable(hp, (Mineable.UnityOptionObtainableBlock) new Mineable.UnityOptionObtainableBlock().set(F.some(obtainable)), 1, max, durations);
     }
 
-    /// <summary>Block.Interaction (private to Block): <paramref name="evt"/> fires when a block of <paramref name="with"/> is on <paramref name="side"/>.</summary>
+    // Block.Interaction (private to Block): evt fires when a block of with is on side.
     public static Array interactions(Block.InteractionSide side, BlockType with, CodeEvent[] evt) {
       var type = typeof(Block).GetNestedType("Interaction", BindingFlags.NonPublic);
       var all = Array.CreateInstance(type, 1);
@@ -72,7 +72,7 @@ namespace Example {
       return all;
     }
 
-    /// <summary>A block kind: its type asset and base block prefab (sprites, events said by name), drawn as <paramref name="symbol"/>.</summary>
+    // A block kind: its type asset and base block prefab (sprites, events said by name), drawn as symbol.
     public static B kind<B, T>(string name, char symbol, Func<T, Mineable> mine = null) where B : Block where T : BlockType {
       var type = ScriptableObject.CreateInstance<T>();
       type.name = name;
@@ -115,7 +115,7 @@ namespace Example {
         .set("onTargetBlockDestroy", said(annihilator.gameObject, "annihilated")).set("onSelfDestroy", said(annihilator.gameObject, "annihilator-gone"));
     }
 
-    /// <summary>The grid's parameters on the play screen: unit blocks, liquid every 0.1 s, sand every 0.2 s, the recipe stone + wood = torch.</summary>
+    // The grid's parameters on the play screen: unit blocks, liquid every 0.1 s, sand every 0.2 s, the recipe stone + wood = torch.
     public static BlockGridManagerParameters parameters() {
       var sparks = Host.prefab("craft-sparks").AddComponent<ParticleSystem>();
       var recipe = new BlocksCraftingTable.CraftingType((BlockTypeCraftable) types["stone"], (BlockTypeCraftable) types["wood"], types["torch"],
@@ -124,7 +124,7 @@ namespace Example {
       return new BlockGridManagerParameters().set("_blockWidth", 1f).set("_blockHeight", 1f).set("_craftingTable", table);
     }
 
-    /// <summary>The inventory in the block world's play UI: slots carousel, swipe area (swipe-left, swipe-right), arrows.</summary>
+    // The inventory in the block world's play UI: slots carousel, swipe area (swipe-left, swipe-right), arrows.
     public static BlockInventory inventory(GameObject ui) {
       var root = child(ui, "inventory");
       var slot = Host.prefab("slot").AddComponent<BlockInventorySlot>();
@@ -140,7 +140,7 @@ namespace Example {
     public static Block place(GameObject root, BlockType type, int x, int y) =>
       Object.Instantiate(type.baseBlock, new Vector3(x, y, 0), Quaternion.identity, root.transform);
 
-    /// <summary>A block world level prefab with the blocks of <paramref name="rows"/> (top row first, row 0 at the bottom), the car 1 below the grid.</summary>
+    // A block world level prefab with the blocks of rows (top row first, row 0 at the bottom), the car 1 below the grid.
     public static GameObject level(BaseCar car, StandardPlayUI ui, string[] rows) {
       var root = Host.prefab("blocks-level");
       var spawn = child(root, "spawn");
@@ -160,7 +160,7 @@ namespace Example {
       return s;
     }
 
-    /// <summary>The light manager (global light 0.2, light distance 10) with a dusk tween of its global light to -0.5 in a second.</summary>
+    // The light manager (global light 0.2, light distance 10) with a dusk tween of its global light to -0.5 in a second.
     public static BlockLightManager lights(GameObject root) {
       var gradient = new Gradient();
       gradient.SetKeys(new[] { new GradientColorKey(Color.black, 0), new GradientColorKey(Color.white, 1) }, new[] { new GradientAlphaKey(1, 0) });
@@ -171,10 +171,8 @@ namespace Example {
       return lights;
     }
 
-    /// <summary>
-    /// The demo level from <see cref="map"/> with a stray bedrock in a taken cell, the sand stream, the lights, a
-    /// shadow (negative light) and a grid helper.
-    /// </summary>
+    // The demo level from map with a stray bedrock in a taken cell, the sand stream, the lights, a
+    // shadow (negative light) and a grid helper.
     static GameObject demoLevel(BaseCar car, StandardPlayUI ui) {
       var root = level(car, ui, map);
       place(root, types["bedrock"], 13, 0).transform.position = new Vector3(13.2f, 0, 0);
@@ -185,7 +183,7 @@ namespace Example {
       return root;
     }
 
-    /// <summary>After the play part: the block world level in place of hills level 13, the grid's parameters on the play screen.</summary>
+    // After the play part: the block world level in place of hills level 13, the grid's parameters on the play screen.
     public static void levels() {
       kinds();
       var ui = PlayPart.playUI();
@@ -194,7 +192,7 @@ namespace Example {
       MenuPart.main.worlds[0].data.levels[levelIndex] = demoLevel(PlayPart.car(), ui);
     }
 
-    /// <summary>A press on the cell's point of the screen, held from the next frame on.</summary>
+    // A press on the cell's point of the screen, held from the next frame on.
     public static void touch(int x, int y) {
       Input.mousePosition = PlayPart.binding.gameCamera.WorldToScreenPoint(new Vector3(x, y, 0));
       Input.setKey(KeyCode.Mouse0, true);

@@ -32,7 +32,6 @@ namespace Example {
       }
     }
 
-    static CodeEvent[] said(GameObject p, string name) => new CodeEvent[] { add<BlockPart.Said>(p, name) };
     static T at<T>(GameObject p, string name, float x, float y, bool trigger = false) where T : Component {
       var c = add<T>(p, name);
       c.transform.localPosition = new Vector3(x, y, 0);
@@ -80,7 +79,7 @@ namespace Example {
     public static void levels() {
       var root = MenuPart.main.worlds[0].data.levels[BlockPart.levelIndex];
       var gem = BlockPart.kind<Block, BlockTypeCraftable>("gem", '*', t => BlockPart.mineable(0.1f, t, 20, (MiningTools.MiningTool.Pickaxe, MiningTools.MiningTime.Short)));
-      var collect = add<ItemsToCollect>(root, "collect").set("_onComplete", said(root, "all-collected"))
+      var collect = add<ItemsToCollect>(root, "collect").set("_onComplete", BlockPart.said(root, "all-collected"))
         .set("_list", new[] { 15, 17 }.Select(x => BlockPart.place(root, gem.blockType, x, 1).gameObject).ToArray());
       foreach (var w in root.GetComponentsInChildren<LiquidBlock>(true).Append(BlockPart.types["water"].baseBlock))
         w.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
@@ -90,14 +89,14 @@ namespace Example {
       var tut = child(root, "mining-tutorial");
       tut.SetActive(false);
       TutorialBlocks.BlocksWithEvents mine(int x, string name) => new TutorialBlocks.BlocksWithEvents()
-        .set("_blockInScene", BlockPart.place(root, BlockPart.types[name.Substring(6)], x, 1)).set("_onBlockDestroyed", said(tut, name));
+        .set("_blockInScene", BlockPart.place(root, BlockPart.types[name.Substring(6)], x, 1)).set("_onBlockDestroyed", BlockPart.said(tut, name));
       BlockPlacingTutorial.PlaceWithEvents spot(int x, string name) => new BlockPlacingTutorial.PlaceWithEvents()
-        .set("_blockPlace", at<BoxCollider2D>(tut, name, x, 2, true).transform).set("_whenBlockPlaced", said(tut, name + "-taken"));
+        .set("_blockPlace", at<BoxCollider2D>(tut, name, x, 2, true).transform).set("_whenBlockPlaced", BlockPart.said(tut, name + "-taken"));
       var done = add<Call>(tut, "tutorial-done");
       var tutorial = tut.AddComponent<BlockMiningTutorial>().set("onTutorialComplete", new CodeEvent[] { done })
         .set("_tutorialBlocks", new TutorialBlocks().set("mineInOrder", true).set("_blocksWithEvents", new[] { mine(19, "mined-stone"), mine(20, "mined-wood") }))
         .set("_blockPlacing", new UnityOptionBlockPlacingTutorial().set(F.some(new BlockPlacingTutorial()
-          .set("_beforePlacing", said(tut, "now-place")).set("_placesWithEvents", new[] { spot(19, "spot1"), spot(20, "spot2") }))));
+          .set("_beforePlacing", BlockPart.said(tut, "now-place")).set("_placesWithEvents", new[] { spot(19, "spot1"), spot(20, "spot2") }))));
       done.then.AddListener(tutorial.destroyTutorial);
 
       var dusk = root.GetComponentsInChildren<FunTweenManager>().First(m => m.name == "dusk");

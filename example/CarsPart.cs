@@ -11,7 +11,6 @@ using Assets.Code.Screens.PlayScreen;
 using Assets.Code.Screens.PlayUI;
 using Assets.Code.Screens.PlayUI.Modules;
 using Assets.Code.Transformers;
-using Assets.modules.code_events.Events;
 using Assets.modules.module_sounds;
 using com.tinylabproductions.TLPLib.Components;
 using unity_setting_handles;
@@ -22,7 +21,6 @@ using static Example.FoundationPart;
 namespace Example;
 
 public static class CarsPart {
-  class FullUpgrade : CodeEvent { public override void onEvent() => Console.WriteLine("  dragon fully upgraded"); }
   static BaseCar[] cars;
   static StandardPlayUI[] uis;
 
@@ -62,7 +60,7 @@ public static class CarsPart {
       .set("transformedObjects", new[] { at(car, name + "-robot", active: false) });
   }
 
-  /// <summary>A car of kind T on root: body, chassis (Body layer), head, two wheels, named "{n}-...".</summary>
+  // A car of kind T on root: body, chassis (Body layer), head, two wheels, named "{n}-...".
   public static T wheeled<T>(GameObject root, string n) where T : BaseCarWithWheels {
     add<BoxCollider2D>(root, n + "-chassis").gameObject.layer = (int) Layers.Body;
     Rigidbody2D wheel(string side, float x) {
@@ -81,7 +79,7 @@ public static class CarsPart {
     object shield(int i) => item(typeof(DragonCar), "Shield", "shield", at(d, "shield" + i, active: false), "enableFromBulletLevel", (uint) i + 1);
     return d.AddComponent<DragonCar>().set("_body", body(d)).set("head", add<CircleCollider2D>(d, "dragon-head"))
       .set("prefireParticles", add<ParticleSystem>(d, "prefire")).set("projectiles", new[] { 1, 2, 3 }.Select(i => shot<CarProjectileBinding>(d, "fire" + i)).ToArray())
-      .set("shields", array(shield(1), shield(2))).set("evtAfterFullUpgrade", new CodeEvent[] { add<FullUpgrade>(d, "full") });
+      .set("shields", array(shield(1), shield(2))).set("evtAfterFullUpgrade", BlockPart.said(d, "dragon-fully-upgraded"));
   }
 
   static BaseCar skateboard() {
@@ -135,7 +133,7 @@ public static class CarsPart {
       .set("_tankPlayUiModule", add<TankPlayUIModule>(o, "tank").set("_fireButton", child(o, "fire-button"))))
   };
 
-  /// <summary>Puts the cars and layouts, and what they meet, on the desert levels the play part made.</summary>
+  // Puts the cars and layouts, and what they meet, on the desert levels the play part made.
   public static void levels() {
     var w = MenuPart.main.worlds[1].data.levels;
     for (var i = 0; i < 5; i++) {
@@ -165,7 +163,8 @@ public static class CarsPart {
       var c = s.car;
       var a = c as AdvancedCar;
       Console.WriteLine($"  {c.name} velocity {c.body.velocity} angle {c.body.rotation:0}{(c is DragonCar ? " weapon " + PlayerPrefs.GetString("currentProjectileIndex", "0") : "")}" +
-        $" {c.GetComponent<SkateboardStateMachine>()?.state} transformed {c.GetComponent<TransformingModule>()?.transformed.value} spraying {c.GetComponentInChildren<FirefighterCannon>()?.spraying}" +
+        $" {c.GetComponent<SkateboardStateMachine>()?.state}{(c.GetComponent<TransformingModule>() is TransformingModule t ? " transformed " + t.transformed.value : "")}" +
+        $"{(c.GetComponentInChildren<FirefighterCannon>() is FirefighterCannon f ? " spraying " + f.spraying : "")}" +
         (a ? $" motors {list<HingeJoint2D>(a, j => j.useMotor ? j.motor.motorSpeed : "off")} friction {a.leftWheel.GetComponent<Collider2D>().sharedMaterial.friction} perfect run {a.perfectRun.value}" : ""));
       Console.WriteLine($"  heard {sounds} | playing {list<AudioSource>(s.level, x => x.isPlaying ? x.clip.name : null)} {list<CarAudio>(c, x => { var e = x.GetComponents<AudioSource>().Last(); return $"(pitch {e.pitch:0.00} volume {e.volume:0.00})"; })}" +
         $" | hidden {list<Transform>(s.level, hidden)} {list<Transform>(s.playUI, hidden)} | {string.Join(" ", UnityEngine.Object.FindObjectsOfType<Transform>()

@@ -1,5 +1,6 @@
 // The menu scene: Main with its screens, worlds with levels (one locked, one on fuel), dialogs.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Assets.Code;
 using Assets.Code.Ads.GreedyGame;
@@ -16,24 +17,20 @@ using Assets.Code.Screens.ScreenElements;
 using Assets.Code.Screens.Unlock;
 using Assets.Code.UI;
 using Assets.modules.legacy_block_bar;
+using com.tinylabproductions.TLPGame.tlpiab;
 using com.tinylabproductions.TLPLib.Components;
 using com.tinylabproductions.TLPLib.Components.ui;
 using com.tinylabproductions.TLPLib.Functional;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using static Example.FoundationPart;
 using Object = UnityEngine.Object;
 
 namespace Example {
   public static class MenuPart {
     public static Main main;
 
-    static GameObject child(GameObject parent, string name) {
-      var o = new GameObject(name);
-      o.transform.SetParent(parent.transform, false);
-      return o;
-    }
-    static T add<T>(GameObject parent, string name) where T : Component => child(parent, name).AddComponent<T>();
     static RectTransform rect(GameObject parent, string name, float w = 100, float h = 100) {
       var r = child(parent, name).AddComponent<RectTransform>();
       r.sizeDelta = new Vector2(w, h);
@@ -42,7 +39,7 @@ namespace Example {
     static Text text(GameObject parent, string name) => add<Text>(parent, name);
     static UIClickForwarder forwarder(GameObject parent, string name) => add<UIClickForwarder>(parent, name);
 
-    /// <summary>A world's levels; the play session's levels go here.</summary>
+    // A world's levels; the play session's levels go here.
     public static GameObject[] levels(string world, int count) =>
       Enumerable.Range(1, count).Select(i => Host.prefab($"{world}-level{i}")).ToArray();
 
@@ -53,14 +50,14 @@ namespace Example {
       productId = locked ? $"world-{name}" : null
     };
 
-    /// <summary>The game's worlds: a grid world, a locked one, and an advanced world on fuel.</summary>
+    // The game's worlds: a grid world, a locked one, and an advanced world on fuel.
     public static WorldData[] worlds() => new[] {
       world("hills", levels("hills", 14), levelSelectGrid("hills")),
       world("desert", levels("desert", 5), levelSelectGrid("desert"), locked: true, coinPrice: 250),
       world("moon", levels("moon", 6), levelSelectAdvanced("moon"))
     };
 
-    /// <summary>Level buttons in pages of 6 with prev/next and pagination, named "{prefix}-..." .</summary>
+    // Level buttons in pages of 6 with prev/next and pagination, named "{prefix}-..." .
     static LevelSelectPanelGrid grid(GameObject parent, string prefix, bool advancedButtons) {
       var panel = rect(parent, $"{prefix}-panel", 800, 400).gameObject;
       var grid = panel.AddComponent<LevelSelectPanelGrid>();
@@ -89,7 +86,7 @@ namespace Example {
       return root.AddComponent<LevelSelectScreen>().set("levelSelectPanel", grid(root, prefix, false));
     }
 
-    /// <summary>Level info and fuel refill panels, fuel bar, refill timer, map fog and total stars.</summary>
+    // Level info and fuel refill panels, fuel bar, refill timer, map fog and total stars.
     public static LevelSelectScreen levelSelectAdvanced(string prefix) {
       var root = Host.prefab($"{prefix}-select");
       root.AddComponent<RectTransform>();
@@ -143,7 +140,7 @@ namespace Example {
         .set("noAdsObjectsToEnable", new[] { child(s, $"{name}-thanks") }).set("noAdsObjectsToDisable", new[] { child(s, $"{name}-ads-note") });
     }
 
-    /// <summary>The game scene's root with every menu screen, and a scene shown with world select.</summary>
+    // The game scene's root with every menu screen, and a scene shown with world select.
     public static Main buildMain(WorldData[] worldDatas = null) {
       var bg = SceneManager.CreateScene("menu-background");
       foreach (var name in new[] { "menu-clouds", "menu-sun", "menu-rain" }) {
@@ -214,6 +211,10 @@ namespace Example {
     static bool shown(string name) => Program.obj(name).activeInHierarchy;
 
     static Option<Tpl<WorldModel, LevelId>> shownStart;
+    static string asked;
+
+    static IEnumerable<IAPState> iaps() => main.worlds.SelectMany(w => w.purchaseInfoOpt)
+      .Concat(new[] { main.noAdsIAP, main.allContentIAP, main.coinsIAP, main.fuelIAP });
 
     static void show() {
       var s = main.screens;
@@ -221,6 +222,8 @@ namespace Example {
       Console.WriteLine($"screen: {active.analyticsScreenName()} | coins {main.coins.coins.value} (view {txt("coins-text")}{(shown("coins-plus") ? " +" : "")})" +
         $" | boxes {main.boxes.value} free {main.freeBoxes.value} | fuel {main.fuel.currentFuel.value}/{main.fuel.maxFuel}" +
         $" | menu scene: {string.Join(" ", new[] { "menu-clouds", "menu-sun", "menu-rain" }.Where(shown))}");
+      var askedNow = string.Join(", ", iaps().Where(i => i.buyRequests > 0).Select(i => $"{i.productId} {i.buyRequests}x"));
+      if (askedNow != asked) Console.WriteLine($"  store asked (unpaid): {asked = askedNow}");
       switch (active) {
         case WorldSelectScreen.Init _:
           Console.WriteLine("  " + string.Join(" | ", Program.obj("worlds").GetComponentsInChildren<WorldButton>()
@@ -265,15 +268,13 @@ namespace Example {
     }
 
     public static void build() {
-      shownStart = F.none<Tpl<WorldModel, LevelId>>();
+      (shownStart, asked) = (F.none<Tpl<WorldModel, LevelId>>(), "");
       buildMain();
-      Program.shows.Add(show);
+      Program.shows.Insert(0, show); // the screen first
       Program.commands["back"] = a => { Input.setKey(KeyCode.Escape, true); Host.step(1); Input.setKey(KeyCode.Escape, false); };
       Program.commands["console"] = a => Console.WriteLine($"  console: {main.console.run(string.Join(" ", a))}");
       // the store answers a product's price: store PRODUCT PRICE
-      Program.commands["store"] = a => main.worlds.SelectMany(w => w.purchaseInfoOpt)
-        .Concat(new[] { main.noAdsIAP, main.allContentIAP, main.coinsIAP, main.fuelIAP })
-        .First(i => i.productId == a[0]).giveStorePrice(a[1]);
+      Program.commands["store"] = a => iaps().First(i => i.productId == a[0]).giveStorePrice(a[1]);
     }
   }
 }

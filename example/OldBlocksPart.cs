@@ -31,8 +31,8 @@ namespace Example {
       r.gameObject.AddComponent<Block>().set("_blockType", types["dirt"]);
     }
 
-    /// <summary>1x1 blocks: old-a snaps from (1.4, 0) to (1, 0), old-c wants old-b's slot (3, 1); old-a and old-far
-    /// (30, 0) are lit: white at the car, black 10 away, within 20 of it.</summary>
+    // 1x1 blocks: old-a snaps from (1.4, 0) to (1, 0), old-c wants old-b's slot (3, 1); old-a and old-far
+    // (30, 0) are lit: white at the car, black 10 away, within 20 of it.
     public static void level(GameObject root) {
       child(root, "old-grid").AddComponent<BlockGridHelper>().set("blockWidth", 1f).set("blockHeight", 1f);
       block(root, "old-a", 1.4f, 0, true);
@@ -44,7 +44,7 @@ namespace Example {
       child(root, "old-lights").AddComponent<BlockLightManager>().set("lightDistance", 10f).set("colorGradient", g).set("renderDistance", 20f);
     }
 
-    /// <summary>A live inventory of <paramref name="defaultSlots"/> empty slots, with its next and previous buttons.</summary>
+    // A live inventory of defaultSlots empty slots, with its next and previous buttons.
     public static BlockInventory.Init newInventory(uint defaultSlots = 2) {
       var slot = Host.prefab("old-slot");
       slot.AddComponent<BlockInventorySlot>().set("blockRepresentation", add<Image>(slot, "old-slot-icon"))
@@ -67,10 +67,13 @@ namespace Example {
           $"{b.name} {f(b.transform.position)}{(b.gameObject.activeSelf ? "" : " off")}{(slotted(b) ? " slotted" : "")}")));
         Console.WriteLine("  old lights: " + string.Join(" | ", blocks.Where(b => b.GetComponent<BlockLight>()).Select(b => $"{b.name} {b.GetComponent<SpriteRenderer>().color.r:0.##}")));
       }
-      var selected = inventory.currentlySelectedBlockType.value.fold("-", t => t.name);
-      Console.WriteLine($"  old inventory: selected {selected} | " + string.Join(" | ", slots.Select(s =>
-        s.type.fold("empty", t => $"{t.name} {s.GetComponentInChildren<Text>().text}"))));
+      // the inventory, while its level plays or when it changed
+      var line = inventoryLine();
+      if (blocks != null || line != shownInventory) Console.WriteLine(shownInventory = line);
     }
+    static string shownInventory;
+    static string inventoryLine() => $"  old inventory: selected {inventory.currentlySelectedBlockType.value.fold("-", t => t.name)} | " +
+      string.Join(" | ", slots.Select(s => s.type.fold("empty", t => $"{t.name} {s.GetComponentInChildren<Text>().text}")));
 
     public static void build() {
       // A fresh start, as the engine's reload of the scripts clears these statics.
@@ -80,6 +83,7 @@ namespace Example {
       types = new[] { "dirt", "stone", "gold" }.ToDictionary(n => n, type);
       level(hills.data.levels.Last());
       inventory = newInventory();
+      shownInventory = inventoryLine();
       Program.commands["old-play"] = a => MenuPart.main.screens.startLevel(hills, new LevelId(hills.data.levels.Length - 1));
       Program.commands["old-move"] = a => (a[0] == "car" ? PlayScreen.carInstance.get.transform : Program.obj(a[0]).transform).position =
         new Vector3(float.Parse(a[1]), float.Parse(a[2]), 0);

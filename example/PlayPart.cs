@@ -31,7 +31,7 @@ namespace Example {
       return c.gameObject.AddComponent<T>();
     }
 
-    /// <summary>The plain car: a body with its chassis (on the Body layer) and head colliders, and two wheels.</summary>
+    // The plain car: a body with its chassis (on the Body layer) and head colliders, and two wheels.
     public static Car car() {
       var root = Host.prefab("car");
       var body = root.AddComponent<Rigidbody2D>();
@@ -53,7 +53,7 @@ namespace Example {
       return root.AddComponent<StandardPlayUI>().set("forward", child(root, "forward")).set("backward", child(root, "backward"));
     }
 
-    /// <summary>The look the asset swappers pick from: two rocks, a tree, a terrain material, a splash; no signs.</summary>
+    // The look the asset swappers pick from: two rocks, a tree, a terrain material, a splash; no signs.
     public static WorldBindingLevelPart levelPart() {
       var part = ScriptableObject.CreateInstance<WorldBindingLevelPart>();
       part.assetSwapSprites["rock"] = new WorldBindingLevelPart.SpriteArray { array = new[] { sprite("rock-grey"), sprite("rock-red") } };
@@ -68,10 +68,8 @@ namespace Example {
       return part;
     }
 
-    /// <summary>
-    /// A level on <paramref name="root"/>: a track, the finish gate 40 ahead of where the car starts, stars for a win
-    /// within 10 and 5 seconds, 50 coins a win.
-    /// </summary>
+    // A level on root: a track, the finish gate 40 ahead of where the car starts, stars for a win
+    // within 10 and 5 seconds, 50 coins a win.
     public static Level level(GameObject root, Car car, StandardPlayUI ui, WorldBindingLevelPart part, uint hp = 0) {
       add<BoxCollider2D>(root, "track");
       var finish = add<BoxCollider2D>(root, "finish-gate");
@@ -87,11 +85,9 @@ namespace Example {
       (CodeEvent) child(parent, name).AddComponent(internalType("Assets.MiniScripts.CodeEvents.MoveCameraOffsetOverTime"))
         .set("offset", offset).set("duration", 1f);
 
-    /// <summary>
-    /// Leaving "lookout" chases the camera to the tower, leaving "lookout-end" brings it back (each once, for the Body
-    /// layer). Each exit of "checkpoint" counts on "counter", whose count of 2 pulls the camera back. The flag's Spine
-    /// event "wave", once the level was lost before, brings the camera near. Then the asset swappers.
-    /// </summary>
+    // Leaving "lookout" chases the camera to the tower, leaving "lookout-end" brings it back (each once, for the Body
+    // layer). Each exit of "checkpoint" counts on "counter", whose count of 2 pulls the camera back. The flag's Spine
+    // event "wave", once the level was lost before, brings the camera near. Then the asset swappers.
     public static void codeEvents(GameObject root) {
       var tower = child(root, "tower");
       tower.transform.position = new Vector3(20, 8, 0);

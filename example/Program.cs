@@ -12,7 +12,7 @@ namespace Example {
     public static readonly Dictionary<string, Action<string[]>> commands = new Dictionary<string, Action<string[]>>();
     public static readonly List<Action> shows = new List<Action>();
 
-    /// <summary>Sets a serialized field, private ones too, as the engine's scene loader does.</summary>
+    // Sets a serialized field, private ones too, as the engine's scene loader does.
     public static T set<T>(this T target, string field, object value) {
       var type = target.GetType();
       FieldInfo info = null;

@@ -1,4 +1,3 @@
-using UnityEngine;
 
 /// <summary>
 /// None is 100 rather than 4, so Top to Bottom stay 0 to 3.

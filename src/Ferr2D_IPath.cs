@@ -1,4 +1,3 @@
-using UnityEngine;
 
 /// <summary>
 /// Implementers decide what is skipped when aFullRebuild is false.

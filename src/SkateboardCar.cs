@@ -4,11 +4,9 @@ using Assets.Code;
 using Assets.Code.Utils;
 using Assets.Code.WorldBinding;
 using Assets.modules.module_sounds;
-using com.tinylabproductions.TLPLib.Concurrent;
 using com.tinylabproductions.TLPLib.Extensions;
 using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.Reactive;
-using com.tinylabproductions.TLPLib.validations;
 using JetBrains.Annotations;
 using unity_setting_handles;
 using UnityEngine;
@@ -181,6 +179,7 @@ public class SkateboardCar : Car {
     //Hack
     if (newSound.isSome)
     {
+      disableRailSoundAfterFrames = 0;
       realSetNewContinuousSound(newSound);
     }
     else {

@@ -25,7 +25,7 @@ namespace Game.Tests {
     static string row(BlockGridManager g, int y, int width) =>
       string.Concat(Enumerable.Range(0, width).Select(x => g.getBlock(p(x, y)).fold('.', b => BlockPart.symbols[b.blockType])));
 
-    /// <summary>The block world with <paramref name="rows"/> (top first), after <paramref name="prepare"/>, started from the play session.</summary>
+    // The block world with rows (top first), after prepare, started from the play session.
     static BlockGridManager start(string[] rows, Action<GameObject> prepare = null) {
       PlayerPrefs.DeleteAll();
       build();
@@ -46,13 +46,13 @@ namespace Game.Tests {
     }
 
     [Fact]
-    public void blocksRegisterSnapAndLeaveTheGridAndTheHelperFindsTakenSlots() {
+    public void blocksRegisterSnapAndLeaveTheGridAndTheHelperFindsTakenSlotsAndDrawsTheGrid() {
       var g = start(new[] { "w.", "..", "##" }, level => {
         type("stone").baseBlock.set("noBlockOnTopEvt", new[] { FoundationPart.add<BlockPart.Said>(type("stone").baseBlock.gameObject, "top-free") });
         BlockPart.place(level, type("stone"), 0, 1);
         BlockPart.place(level, type("stone"), 0, 0).transform.position = new Vector3(1.3f, 0.8f, 0);
         BlockPart.place(level, type("wood"), 0, 0).name = "stray";
-        FoundationPart.add<BlockGridHelper>(level, "helper").set("blockWidth", 1f).set("blockHeight", 1f);
+        FoundationPart.add<BlockGridHelper>(level, "helper").set("blockWidth", 1f).set("blockHeight", 1f).set("columnCount", 5).set("rowCount", 2);
       });
       var snapped = g.getBlock(p(1, 1)).get;
       Assert.Equal(new Vector3(1, 1, 0), snapped.transform.position);
@@ -66,8 +66,13 @@ namespace Game.Tests {
       Assert.False(g.isPositionTaken(p(1, 1)));
       snapped.gameObject.SetActive(true);
       Assert.Same(snapped, g.getBlock(p(1, 1)).get);
-      obj("helper").GetComponent<BlockGridHelper>().validateGrid();
+      var helper = obj("helper").GetComponent<BlockGridHelper>();
+      helper.validateGrid();
       Assert.Contains(Debug.logs, l => l.Contains("A block is already slotted in [slot:(0, 0)"));
+      Gizmos.lines.Clear();
+      helper.OnDrawGizmos();
+      Assert.Equal(9, Gizmos.lines.Count);
+      Assert.Equal((new Vector3(-2.5f, -1.5f, 0), new Vector3(-2.5f, 0.5f, 0)), Gizmos.lines[0]);
     }
 
     [Fact]

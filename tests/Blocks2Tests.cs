@@ -13,7 +13,7 @@ using static Example.Program;
 
 namespace Game.Tests {
   public class Blocks2Tests {
-    /// <summary>Starts the game and the block world level, with a pickaxe and an axe owned.</summary>
+    // Starts the game and the block world level, with a pickaxe and an axe owned.
     static PlayScreen play() {
       PlayerPrefs.DeleteAll();
       build();

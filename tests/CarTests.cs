@@ -3,7 +3,6 @@ using Assets.Code;
 using Assets.Code.Cars;
 using Assets.Code.Models;
 using Assets.Code.Screens.PlayScreen;
-using Assets.modules.code_events.Events;
 using Assets.modules.module_sounds;
 using com.tinylabproductions.TLPLib.Logger;
 using Example;
@@ -15,12 +14,7 @@ using static Example.Program;
 
 namespace Game.Tests {
   public class CarTests {
-    class Recorder : CodeEvent {
-      public int count;
-      public override void onEvent() => count++;
-    }
-
-    /// <summary>Starts the game, then the desert world's level (from 1) as its level select starts it.</summary>
+    // Starts the game, then the desert world's level (from 1) as its level select starts it.
     static PlayScreen play(int level) {
       PlayerPrefs.DeleteAll();
       build();
@@ -56,14 +50,12 @@ namespace Game.Tests {
       Host.step(1);
       Assert.Equal(-15, body.velocity.y, 3);
 
-      var full = new GameObject("full").AddComponent<Recorder>();
-      dragon.set("evtAfterFullUpgrade", new CodeEvent[] { full });
       dragon.upgradeDragon();
       Assert.True(shown("shield1") && !shown("shield2"));
       dragon.upgradeDragon();
       Assert.True(shown("shield2"));
       dragon.upgradeDragon();
-      Assert.Equal(1, full.count);
+      Assert.Single(BlockPart.Said.heard, "dragon-fully-upgraded");
       dragon.downgradeDragon();
       Assert.True(shown("shield1") && !shown("shield2"));
       Assert.Equal("2", PlayerPrefs.GetString("currentProjectileIndex"));
@@ -113,6 +105,11 @@ namespace Game.Tests {
       Host.step(2);
       Assert.True(playing("grind") && !playing("roll"));
       Assert.True(played("clack"));
+      Host.collideExit(obj("skate-wheel-left"), obj("rail-metal"));
+      Host.step(2);
+      touch("skate-wheel-left", "rail-metal");
+      Host.step(10);
+      Assert.True(playing("grind"));
       Host.collideExit(obj("skate-wheel-left"), obj("rail-metal"));
       body.velocity = new Vector2(0, 5);
       Host.step(2);
@@ -255,8 +252,10 @@ namespace Game.Tests {
       var s = play(4);
       Host.down(obj("water-button"));
       Assert.True(obj("cannon").GetComponent<Assets.Code.Firefighters.FirefighterCannon>().spraying);
+      Assert.True(obj("water").GetComponent<ParticleSystem>().isPlaying);
       Host.up(obj("water-button"));
       Assert.False(obj("cannon").GetComponent<Assets.Code.Firefighters.FirefighterCannon>().spraying);
+      Assert.False(obj("water").GetComponent<ParticleSystem>().isPlaying);
       Host.step();
       Host.click(obj("monkey-button"));
       Assert.Equal(0, count("monkey(Clone)"));

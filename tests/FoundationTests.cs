@@ -1,7 +1,6 @@
 using Assets.Code.Currency;
 using Assets.Code.Screens.enums;
 using Assets.MiniScripts.CodeEvents;
-using Code.Blocks;
 using com.tinylabproductions.TLPLib.Data;
 using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.Reactive;
@@ -90,13 +89,8 @@ public class FoundationTests {
 
   [Fact]
   public void blockOrderInLayerSortsByRowThenColumnThenPlacement() {
-    var root = Host.prefab("block");
-    var sprite = FoundationPart.add<SpriteRenderer>(root, "sprite");
-    root.AddComponent<BlockOrderInLayer>()
-      .set("sprites", new[] { sprite }).set("placement", true).set("width", 2).set("height", 1);
-    var block = Object.Instantiate(root);
-    block.transform.position = new Vector3(8, 3, 0);
-    block.GetComponent<BlockOrderInLayer>().setOrderInLayer();
+    var block = FoundationPart.orderedBlock(new Vector3(8, 3, 0));
+    Host.click(Program.obj("sort-block"));
     Assert.Equal(3009, block.GetComponentInChildren<SpriteRenderer>().sortingOrder);
   }
 
@@ -135,10 +129,7 @@ public class FoundationTests {
 
   [Fact]
   public void coinPopupMovesUpAndFades() {
-    var root = Host.prefab("coinPopup");
-    var text = FoundationPart.add<Text>(root, "label");
-    root.AddComponent<CoinCollectedAnimation>().set("_text", text);
-    var popup = Object.Instantiate(root).GetComponent<CoinCollectedAnimation>();
+    var popup = FoundationPart.coinPopup();
     var timeline = popup.showAnimation(new Vector3(1, 2, 0), 5, 1f).build();
     var label = popup.GetComponentInChildren<Text>();
     Assert.Equal("+5", label.text);

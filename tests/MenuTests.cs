@@ -20,7 +20,7 @@ using UnityEngine.UI;
 using Xunit;
 
 public class MenuTests {
-  /// <summary>The whole example scene, as the game starts, on empty prefs.</summary>
+  // The whole example scene, as the game starts, on empty prefs.
   static Main start() {
     PlayerPrefs.DeleteAll();
     Program.build();
@@ -230,6 +230,19 @@ public class MenuTests {
     Assert.Equal(500, m.coins.coins.value);
     Assert.Equal(0u, m.freeBoxes.value);
     Assert.Equal(1u, m.boxes.value);
+  }
+
+  [Fact] public void dailyConsole_togglesClaim_stepsStreak_showsScreen_setsYesterday() {
+    var m = start();
+    m.console.run("claimed");
+    m.console.run("streakLength +1");
+    m.console.run("Show screen");
+    Assert.IsType<DailyRewards.Init>(active(m));
+    Assert.Equal("Day 2", text("daily-day"));
+    Assert.False(shown("daily-claim"));
+    m.console.run("Set last play day yesterday");
+    Program.build();
+    Assert.Equal(2u, MenuPart.main.dailyRewards.streakLength);
   }
 
   [Fact] public void coinsView_followsCoins_buyClickGoesToTheStore() {

@@ -11,7 +11,7 @@ using static Example.Program;
 
 namespace Game.Tests {
   public class OldBlockTests {
-    /// <summary>Starts the game and the level of these blocks, without a frame.</summary>
+    // Starts the game and the level of these blocks, without a frame.
     static void play() {
       PlayerPrefs.DeleteAll();
       build();

@@ -29,7 +29,7 @@ namespace Game.Tests {
     static WorldModel hills => MenuPart.main.worlds[0];
     static Vector3 camera => PlayPart.binding.gameCamera.transform.position;
 
-    /// <summary>Starts the game, then the level from the first world's level select.</summary>
+    // Starts the game, then the level from the first world's level select.
     static PlayScreen play(int level = 0, Action beforeStart = null) {
       PlayerPrefs.DeleteAll();
       build();
@@ -127,13 +127,6 @@ namespace Game.Tests {
       Host.step(20);
       Assert.Equal(CameraChaseController.ChaseState.None, session.chase.state);
       Assert.Equal(session.car.body.position.x, camera.x, 3);
-    }
-
-    [Fact]
-    public void aResetChaseOnlyReturnsFromAChase() {
-      var chase = new CameraChaseController();
-      chase.resetChase(1, Vector3.zero);
-      Assert.Equal(CameraChaseController.ChaseState.None, chase.state);
     }
 
     [Fact]

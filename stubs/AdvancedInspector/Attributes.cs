@@ -10,10 +10,10 @@ namespace AdvancedInspector {
   public class EnumAttribute : Attribute { public EnumAttribute(bool masked) {} }
   public class GroupAttribute : Attribute { public GroupAttribute(string name) {} }
   public class TabAttribute : Attribute { public TabAttribute(object tab) {} }
-  public enum TextFieldType { Standard, Tag }
+  public enum TextFieldType { Tag }
   public class TextFieldAttribute : Attribute { public TextFieldAttribute(TextFieldType type) {} }
-  public enum HelpType { None, Info, Warning, Error }
-  public abstract class AHelpAttribute : Attribute { public enum Type { None, Info, Warning, Error } }
+  public enum HelpType { Info }
+  public abstract class AHelpAttribute : Attribute { public enum Type { Info } }
   public class HelpAttribute : AHelpAttribute {
     public HelpAttribute(Type type, string message) {}
     public HelpAttribute(HelpType type, string message) {}

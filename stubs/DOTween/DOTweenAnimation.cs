@@ -1,27 +1,20 @@
-// Stand-in for DOTween's animation component (DG.Tweening.DOTweenAnimation): a tween set up in the inspector.
+// Stand-in for DOTween's animation component (DG.Tweening.DOTweenAnimation): a local rotation tween set up in the inspector.
 using UnityEngine;
 
 namespace DG.Tweening {
-  public enum DOTweenAnimationType { LocalMove, LocalRotate, Scale }
+  public enum DOTweenAnimationType { LocalRotate }
 
   public class DOTweenAnimation : MonoBehaviour {
     public DOTweenAnimationType animationType;
     public Vector3 endValueV3;
     public float duration = 1;
-    public Ease easeType = Ease.OutQuad;
     Tweener tween;
 
-    // fromHere: start from the current value, else from where the last run started.
-    public void DORestart(bool fromHere = false) {
+    // the project restarts it only from the current value (fromHere)
+    public void DORestart(bool fromHere) {
       var t = transform;
-      tween?.kill();
-      if (tween != null && !fromHere) tween.apply(0);
-      tween = animationType switch {
-        DOTweenAnimationType.LocalMove => new Tweener(t, () => t.localPosition, v => t.localPosition = v, endValueV3, duration),
-        DOTweenAnimationType.LocalRotate => new Tweener(t, () => t.localEulerAngles, v => t.localEulerAngles = v, endValueV3, duration),
-        _ => new Tweener(t, () => t.localScale, v => t.localScale = v, endValueV3, duration)
-      };
-      tween.ease = easeType;
+      if (tween != null) tween.killed = true;
+      tween = new Tweener(t, () => t.localEulerAngles, v => t.localEulerAngles = v, endValueV3, duration);
     }
   }
 }

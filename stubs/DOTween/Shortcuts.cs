@@ -16,8 +16,8 @@ namespace DG.Tweening {
       t.apply(0);
       return t;
     }
-    public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-    public static T Pause<T>(this T t) where T : Tween { t.paused = true; return t; }
-    public static T Play<T>(this T t) where T : Tween { t.paused = false; return t; }
+    public static Tweener OnComplete(this Tweener t, TweenCallback action) { t.onComplete = action; return t; }
+    public static Tweener Pause(this Tweener t) { t.paused = true; return t; }
+    public static Tweener Play(this Tweener t) { t.paused = false; return t; }
   }
 }

@@ -5,59 +5,43 @@ using UnityEngine;
 
 namespace DG.Tweening {
   public delegate void TweenCallback();
-  public enum Ease { Linear, InQuad, OutQuad, InOutQuad }
 
-  public abstract class Tween {
-    internal float duration, elapsed;
-    internal Ease ease = Ease.OutQuad;
+  public class Tweener {
+    readonly UnityEngine.Object target;
+    readonly Action<Vector3> setter;
+    readonly float duration;
+    float elapsed;
+    internal Vector3 start, end;
     internal bool paused, killed;
     internal TweenCallback onComplete;
 
-    protected Tween(float duration) { this.duration = duration; DOTweenRunner.add(this); }
+    internal Tweener(UnityEngine.Object target, Func<Vector3> getter, Action<Vector3> setter, Vector3 end, float duration) {
+      this.target = target; this.setter = setter; start = getter(); this.end = end; this.duration = duration;
+      DOTweenRunner.add(this);
+    }
 
-    protected abstract bool targetAlive { get; }
-    internal abstract void apply(float eased);
+    internal void apply(float eased) => setter(start + (end - start) * eased);
 
-    static float eval(Ease e, float p) => e switch {
-      Ease.InQuad => p * p,
-      Ease.OutQuad => p * (2 - p),
-      Ease.InOutQuad => p < .5f ? 2 * p * p : -1 + (4 - 2 * p) * p,
-      _ => p
-    };
-
-    // False once the tween is over.
+    // False once the tween is over; eases out (quadratic), DOTween's default.
     internal bool update(float dt) {
-      if (killed || !targetAlive) return false;
+      if (killed || !target) return false;
       if (paused) return true;
       elapsed += dt;
       var done = elapsed >= duration;
-      apply(eval(ease, done ? 1 : elapsed / duration));
+      var p = done ? 1 : elapsed / duration;
+      apply(p * (2 - p));
       if (!done) return true;
       killed = true;
       onComplete?.Invoke();
       return false;
     }
-
-    internal void kill() => killed = true;
-  }
-
-  public class Tweener : Tween {
-    readonly UnityEngine.Object target;
-    readonly Action<Vector3> setter;
-    internal Vector3 start, end;
-
-    internal Tweener(UnityEngine.Object target, Func<Vector3> getter, Action<Vector3> setter, Vector3 end, float duration)
-      : base(duration) { this.target = target; this.setter = setter; start = getter(); this.end = end; }
-
-    protected override bool targetAlive => target;
-    internal override void apply(float eased) => setter(start + (end - start) * eased);
   }
 
   class DOTweenRunner : MonoBehaviour {
     static DOTweenRunner instance;
-    readonly List<Tween> tweens = new List<Tween>();
+    readonly List<Tweener> tweens = new List<Tweener>();
 
-    internal static void add(Tween t) {
+    internal static void add(Tweener t) {
       if (!instance) instance = new GameObject("[DOTween]").AddComponent<DOTweenRunner>();
       instance.tweens.Add(t);
     }

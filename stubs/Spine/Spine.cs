@@ -4,23 +4,12 @@ namespace Spine {
 
   public class AnimationState {
     public event TrackEntryEventDelegate Event;
-    public TrackEntry current { get; private set; }
-
-    public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop) =>
-      current = new TrackEntry(trackIndex, animationName, loop);
 
     // Host-only: the animation reaches an event key.
-    public void raise(string eventName) => Event?.Invoke(current, new Event(new EventData(eventName)));
+    public void raise(string eventName) => Event?.Invoke(new TrackEntry(), new Event(new EventData(eventName)));
   }
 
-  public class TrackEntry {
-    public readonly int TrackIndex;
-    public readonly string animationName;
-    public readonly bool Loop;
-    public TrackEntry(int trackIndex, string animationName, bool loop) {
-      TrackIndex = trackIndex; this.animationName = animationName; Loop = loop;
-    }
-  }
+  public class TrackEntry {}
 
   public class EventData {
     public string Name { get; }

@@ -8,16 +8,10 @@ namespace Spine.Unity {
   public class SpineEvent : Attribute {}
 
   public class SkeletonAnimation : MonoBehaviour {
-    [SerializeField] string _animationName;
-    public bool loop = true;
+    [field: SerializeField] public string AnimationName { get; set; }
     public float timeScale = 1;
     AnimationState _state;
 
     public AnimationState state => _state ??= new AnimationState();
-
-    public string AnimationName {
-      get => _animationName;
-      set { _animationName = value; state.SetAnimation(0, value, loop); }
-    }
   }
 }

@@ -15,9 +15,7 @@ namespace com.tinylabproductions.TLPGame.Analytics {
   }
 
   public class AE_TLPAds_IncentivizedButtonRender : AnalyticsEvent {
-    public readonly bool hasAd;
-    public AE_TLPAds_IncentivizedButtonRender(bool hasAd, string screen) : base("incentivized_button_render", hasAd, screen) =>
-      this.hasAd = hasAd;
+    public AE_TLPAds_IncentivizedButtonRender(bool hasAd, string screen) : base("incentivized_button_render", hasAd, screen) {}
   }
 
   public class TLPAnalytics {

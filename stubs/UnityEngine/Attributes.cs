@@ -10,10 +10,7 @@ namespace UnityEngine {
   public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) {} }
 
   [AttributeUsage(AttributeTargets.Field)]
-  public sealed class RangeAttribute : Attribute {
-    public readonly float min, max;
-    public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-  }
+  public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) {} }
 
   [AttributeUsage(AttributeTargets.Class)]
   public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) {} }
@@ -27,11 +24,8 @@ namespace UnityEngine {
   // AddComponent adds the required components first
   [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
   public sealed class RequireComponent : Attribute {
-    public readonly Type m_Type0, m_Type1;
+    public readonly Type m_Type0;
     public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-    public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) {
-      m_Type1 = requiredComponent2;
-    }
   }
 }
 

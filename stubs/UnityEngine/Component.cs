@@ -10,7 +10,6 @@ namespace UnityEngine {
     public override string name { get => go.name; set => go.name = value; }
     public string tag { get => go.tag; set => go.tag = value; }
     public bool CompareTag(string tag) => go.CompareTag(tag);
-    public Component GetComponent(Type type) => go.GetComponent(type);
     public T GetComponent<T>() => go.GetComponent<T>();
     public T[] GetComponents<T>() => go.GetComponents<T>();
     public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
@@ -32,7 +31,6 @@ namespace UnityEngine {
 
     public Coroutine StartCoroutine(IEnumerator routine) => Host.startCoroutine(this, routine);
     public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-    public void StopAllCoroutines() => Host.stopCoroutines(this);
 
     // brings Awake/OnEnable/OnDisable in line with whether the object is live and enabled
     internal void syncLifecycle() {

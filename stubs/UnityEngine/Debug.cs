@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Debug (recorded log), Gizmos (recorded lines), Application, PlayerPrefs (in memory).
+// Stand-in for the Unity engine (UnityEngine): Debug (recorded log), Gizmos (recorded lines), PlayerPrefs (in memory).
 using System;
 using System.Collections.Generic;
 
@@ -17,21 +17,14 @@ namespace UnityEngine {
     public static void DrawLine(Vector3 from, Vector3 to) => lines.Add((from, to));
   }
 
-  public static class Application {
-    public static bool isPlaying => true;
-  }
-
   public static class PlayerPrefs {
     static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
     static T get<T>(string key, T defaultValue) => prefs.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
     public static int GetInt(string key, int defaultValue = 0) => get(key, defaultValue);
-    public static float GetFloat(string key, float defaultValue = 0) => get(key, defaultValue);
     public static string GetString(string key, string defaultValue = "") => get(key, defaultValue);
     public static void SetInt(string key, int value) => prefs[key] = value;
-    public static void SetFloat(string key, float value) => prefs[key] = value;
     public static void SetString(string key, string value) => prefs[key] = value;
     public static bool HasKey(string key) => prefs.ContainsKey(key);
-    public static void DeleteKey(string key) => prefs.Remove(key);
     public static void DeleteAll() => prefs.Clear();
     public static void Save() {}
   }

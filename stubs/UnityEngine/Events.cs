@@ -4,29 +4,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events {
   public delegate void UnityAction();
-  public delegate void UnityAction<T0>(T0 arg0);
-  public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
   [Serializable]
-  public abstract class UnityEventBase<TAction> where TAction : Delegate {
+  public class UnityEvent {
     // a List subclass, so that Instantiate copies the listeners with the event
-    [Serializable] protected class Calls : List<TAction> {}
-    protected Calls listeners = new Calls();
-    public void AddListener(TAction call) => listeners.Add(call);
-    public void RemoveListener(TAction call) => listeners.Remove(call);
-    public void RemoveAllListeners() => listeners.Clear();
-  }
-
-  [Serializable]
-  public class UnityEvent : UnityEventBase<UnityAction> {
+    [Serializable] class Calls : List<UnityAction> {}
+    Calls listeners = new Calls();
+    public void AddListener(UnityAction call) => listeners.Add(call);
     public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
-  }
-  [Serializable]
-  public class UnityEvent<T0> : UnityEventBase<UnityAction<T0>> {
-    public void Invoke(T0 arg0) { foreach (var l in listeners.ToArray()) l(arg0); }
-  }
-  [Serializable]
-  public class UnityEvent<T0, T1> : UnityEventBase<UnityAction<T0, T1>> {
-    public void Invoke(T0 arg0, T1 arg1) { foreach (var l in listeners.ToArray()) l(arg0, arg1); }
   }
 }

@@ -14,9 +14,6 @@ namespace UnityEngine {
 
     public GameObject() : this("New Game Object") {}
     public GameObject(string name) : this(name, new Transform(), Host.activeScene) {}
-    public GameObject(string name, params Type[] components) : this(name) {
-      foreach (var t in components) AddComponent(t);
-    }
     internal GameObject(string name, Transform transform, SceneData scene) {
       this.name = name;
       _transform = (Transform) addRaw(transform);
@@ -59,8 +56,7 @@ namespace UnityEngine {
       if (typeof(Transform).IsAssignableFrom(type))
         return type == transform.GetType() ? transform : _transform = transform.swapTo(type);
       foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-        foreach (var t in new[] { r.m_Type0, r.m_Type1 })
-          if (t != null && GetComponent(t) == null) AddComponent(t);
+        if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
       var c = addRaw((Component) Host.create(type));
       (c as MonoBehaviour)?.syncLifecycle();
       return c;

@@ -130,7 +130,7 @@ namespace UnityEngine {
       for (var t = go.transform; t != null; t = t.parent) {
         var handlers = t.gameObject.compList.Where(c => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled)).ToArray();
         if (handlers.Length == 0) continue;
-        var e = new PointerEventData { position = go.transform.position, pointerPress = t.gameObject };
+        var e = new PointerEventData { position = go.transform.position };
         foreach (var h in handlers) handle((T) (object) h, e);
         return;
       }

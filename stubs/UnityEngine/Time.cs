@@ -1,23 +1,19 @@
 // Stand-in for the Unity engine (UnityEngine): Time and the coroutine yield instructions.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
   public static class Time {
     internal const float step = 0.02f;
-    internal static double now, unscaledNow;
+    internal static double now;
     public static float timeScale { get; set; } = 1;
     public static float time => (float) now;
     public static float deltaTime => step * timeScale;
     public static float fixedDeltaTime => step * timeScale;
-    public static float unscaledDeltaTime => step;
-    public static float unscaledTime => (float) unscaledNow;
-    public static float realtimeSinceStartup => (float) unscaledNow;
     public static int frameCount { get; internal set; }
     // the frame count runs on across resets, as it does for the whole life of a game
-    internal static void reset() { now = unscaledNow = 0; timeScale = 1; }
-    internal static void advance() { now += deltaTime; unscaledNow += step; frameCount++; }
+    internal static void reset() { now = 0; timeScale = 1; }
+    internal static void advance() { now += deltaTime; frameCount++; }
   }
 
   public class YieldInstruction {}

@@ -14,7 +14,6 @@ namespace UnityEngine {
     protected internal Transform() {}
 
     public Transform parent { get => _parent; set => SetParent(value); }
-    public int childCount => childList.Count;
     public Transform GetChild(int index) => childList[index];
     public IEnumerator GetEnumerator() => childList.ToArray().GetEnumerator();
     public void SetAsLastSibling() {
@@ -78,7 +77,6 @@ namespace UnityEngine {
     public Vector3 lossyScale => _parent == null ? ls : Vector3.Scale(_parent.lossyScale, ls);
     public Vector3 right => rotation * Vector3.right;
     public Vector3 up => rotation * Vector3.up;
-    public Vector3 forward => rotation * Vector3.forward;
 
     public Vector3 TransformPoint(Vector3 p) {
       var inParent = lp + lr * Vector3.Scale(ls, p);

@@ -1,11 +1,9 @@
 using System.Collections.Immutable;
 using System.Linq;
 using Assets.Code.Cars;
-using com.tinylabproductions.TLPLib.Data;
 using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.Logger;
 using com.tinylabproductions.TLPLib.Reactive;
-using DG.Tweening;
 using UnityEngine;
 
 namespace Assets.Code

@@ -1,6 +1,5 @@
 using Assets.modules.module_sounds;
 using UnityEngine;
-using UnityEngine.Audio;
 using AudioSettings = Assets.modules.module_sounds.AudioSettings;
 
 namespace Assets.Code {

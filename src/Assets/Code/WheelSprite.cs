@@ -1,9 +1,6 @@
 using UnityEngine;
 using Assets.Code;
-using DG.Tweening;
 using Assets.Code.UI;
-using com.tinylabproductions.TLPLib.Data;
-using com.tinylabproductions.TLPLib.Reactive;
 
 
 namespace Assets.Code {

@@ -2,7 +2,6 @@ using AdvancedInspector;
 using Assets.Code;
 using com.tinylabproductions.TLPLib.Components.Interfaces;
 using com.tinylabproductions.TLPLib.Extensions;
-using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.Logger;
 using JetBrains.Annotations;
 using System.Collections.Generic;

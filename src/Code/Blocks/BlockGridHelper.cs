@@ -2,8 +2,6 @@
 
 using AdvancedInspector;
 using com.tinylabproductions.TLPLib.Components.Interfaces;
-using com.tinylabproductions.TLPLib.Data;
-using com.tinylabproductions.TLPLib.Logger;
 using JetBrains.Annotations;
 using UnityEngine;
 using static com.tinylabproductions.TLPLib.Logger.Log;

@@ -22,7 +22,6 @@ namespace Code.Blocks {
   public class BlockGridManager : IDisposable {
     public class BlockGridManagerArgs {
       public readonly float blockWidth, blockHeight, liquidMoveTickSeconds, sandMoveTickSeconds;
-      public readonly CreatureSpawner[] creatureSpawners;
       public readonly ActiveInstanceTracker<Block> blockInstances;
       public readonly ActiveInstanceTracker<BlackHole> blackholeInstances;
       public readonly ActiveInstanceTracker<BlockStream> blockStreamInstances;
@@ -36,7 +35,6 @@ namespace Code.Blocks {
         this.blockHeight = blockHeight;
         this.liquidMoveTickSeconds = liquidMoveTickSeconds;
         this.sandMoveTickSeconds = sandMoveTickSeconds;
-        this.creatureSpawners = creatureSpawners;
         this.blockInstances = blockInstances;
         this.blackholeInstances = blackholeInstances;
         this.blockStreamInstances = blockStreamInstances;

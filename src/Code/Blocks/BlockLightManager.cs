@@ -1,7 +1,6 @@
 using com.tinylabproductions.TLPLib.Components.Interfaces;
 using Assets.Code;
 using Assets.Code.Screens.PlayScreen;
-using com.tinylabproductions.TLPLib.Extensions;
 using JetBrains.Annotations;
 using com.tinylabproductions.TLPLib.Functional;
 using UnityEngine;

@@ -4,7 +4,6 @@ using System.Linq;
 using AdvancedInspector;
 using JetBrains.Annotations;
 using UnityEngine;
-using com.tinylabproductions.TLPLib.Data;
 using com.tinylabproductions.TLPLib.Data.typeclasses;
 using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.unity_serialization;
@@ -13,7 +12,6 @@ using Object = UnityEngine.Object;
 using static Code.Blocks.MiningTools;
 
 namespace Code.Blocks {
-  using static F;
   /// <summary>
   /// Base for block kinds stored as assets. Validation requires the base block to point back to
   /// this asset, so each prefab and its type stay paired one to one.

@@ -1,5 +1,4 @@
 using System;
-using com.tinylabproductions.TLPLib.unity_serialization;
 using UnityEngine;
 
 namespace Code.Blocks {

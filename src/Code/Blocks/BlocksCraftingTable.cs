@@ -2,12 +2,9 @@ using System;
 using AdvancedInspector;
 using JetBrains.Annotations;
 using UnityEngine;
-using com.tinylabproductions.TLPLib.Data.typeclasses;
 using com.tinylabproductions.TLPLib.Extensions;
 using com.tinylabproductions.TLPLib.Functional;
-using com.tinylabproductions.TLPLib.Utilities;
 using MoreLinq;
-using com.tinylabproductions.TLPLib.unity_serialization;
 
 namespace Code.Blocks {
   using static F;

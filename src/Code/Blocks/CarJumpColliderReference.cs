@@ -1,6 +1,5 @@
 using UnityEngine;
 using com.tinylabproductions.TLPLib.Components.Interfaces;
-using com.tinylabproductions.TLPLib.Utilities;
 
 namespace Code.Blocks {
   /// <summary>

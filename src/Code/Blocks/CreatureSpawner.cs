@@ -5,11 +5,9 @@ using Code.Blocks;
 using com.tinylabproductions.TLPLib.Concurrent;
 using com.tinylabproductions.TLPLib.Data;
 using com.tinylabproductions.TLPLib.Extensions;
-using com.tinylabproductions.TLPLib.Functional;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Serialization;
-using F = com.tinylabproductions.TLPLib.Functional.F;
 
 namespace Code.Blocks {
   public class CreatureSpawner : MonoBehaviour {

@@ -8,7 +8,6 @@ using com.tinylabproductions.TLPLib.Logger;
 using com.tinylabproductions.TLPLib.Reactive;
 using com.tinylabproductions.TLPLib.Tween.fun_tween;
 using com.tinylabproductions.TLPLib.unity_serialization;
-using UnityEngine;
 
 namespace Code.Blocks {
   public class DayCycle : IDisposable {

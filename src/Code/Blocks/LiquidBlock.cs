@@ -1,5 +1,4 @@
 using AdvancedInspector;
-using UnityEngine;
 
 namespace Code.Blocks {
   public class LiquidBlock : Block {

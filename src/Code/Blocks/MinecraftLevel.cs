@@ -3,7 +3,6 @@ using Code.Blocks;
 using com.tinylabproductions.TLPLib.unity_serialization;
 using JetBrains.Annotations;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 namespace Code.Blocks {
   /// <summary>

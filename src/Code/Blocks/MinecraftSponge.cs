@@ -6,13 +6,9 @@ using UnityEngine;
 using Assets.modules.code_events.Events;
 using com.tinylabproductions.TLPLib.Data;
 using com.tinylabproductions.TLPLib.Extensions;
-using com.tinylabproductions.TLPLib.Functional;
-using com.tinylabproductions.TLPLib.Reactive;
 using com.tinylabproductions.TLPLib.Tween.fun_tween;
-using com.tinylabproductions.TLPLib.unity_serialization;
 
 namespace Code.Blocks {
-  using static F;
   /// <summary>
   /// On placement, pulls liquid blocks within radius toward the sponge and destroys them once their
   /// animations have been set up.

@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using com.tinylabproductions.TLPLib.Data;
-using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.Logger;
 
 namespace Code.Blocks {

@@ -1,5 +1,3 @@
-using AdvancedInspector;
-using UnityEngine;
 namespace Code.Blocks {
   public class SandBlock : Block {
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using AdvancedInspector;
 using Assets.modules.code_events;
 using Assets.modules.code_events.Events;
-using com.tinylabproductions.TLPLib.Components.Interfaces;
 using JetBrains.Annotations;
 using UnityEngine;
 

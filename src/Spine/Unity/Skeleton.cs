@@ -1,4 +1,3 @@
-using UnityEngine;
 
 namespace Spine.Unity {
 	public delegate void UpdateBonesDelegate (ISkeletonAnimation animated);

@@ -1,6 +1,5 @@
 using AdvancedInspector;
 using com.tinylabproductions.TLPLib.Components.Interfaces;
-using com.tinylabproductions.TLPLib.Data;
 using com.tinylabproductions.TLPLib.Logger;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using Assets.Code.Screens.PlayScreen;
-using com.tinylabproductions.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
 

@@ -1,8 +1,4 @@
-using com.tinylabproductions.TLPGame.Init;
-using com.tinylabproductions.TLPLib.Functional;
-using com.tinylabproductions.TLPLib.unity_serialization;
 using JetBrains.Annotations;
-using UnityEngine;
 
 namespace Assets.Code.Configuration {
   /// <summary>

@@ -2,12 +2,10 @@ using System;
 using System.Runtime.CompilerServices;
 using com.tinylabproductions.TLPLib.Data;
 using com.tinylabproductions.TLPLib.Extensions;
-using com.tinylabproductions.TLPLib.Reactive;
 using com.tinylabproductions.TLPLib.Tween.fun_tween;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
-using Object = UnityEngine.Object;
 
 namespace Assets.Code.Currency {
     [Serializable] public class CoinCollectedAnimationPrefab : TagPrefab<CoinCollectedAnimation>{}

@@ -1,10 +1,5 @@
 using System;
 using com.tinylabproductions.TLPLib.Data;
-using com.tinylabproductions.TLPLib.Reactive;
-using com.tinylabproductions.TLPLib.Concurrent;
-using com.tinylabproductions.TLPLib.Extensions;
-using com.tinylabproductions.TLPLib.Logger;
-using com.tinylabproductions.TLPLib.Tween.fun_tween;
 using JetBrains.Annotations;
 using UnityEngine;
 

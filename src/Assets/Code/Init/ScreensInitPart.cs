@@ -15,7 +15,6 @@ using Assets.Code.Screens.Unlock;
 using Assets.Code.UI;
 using Assets.modules.screen_controller;
 using com.tinylabproductions.TLPGame.tlpiab;
-using com.tinylabproductions.TLPLib.Data;
 using com.tinylabproductions.TLPLib.Extensions;
 using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.Logger;

@@ -6,7 +6,6 @@ using com.tinylabproductions.TLPGame.Analytics;
 using com.tinylabproductions.TLPLib.Components.DebugConsole;
 using com.tinylabproductions.TLPLib.Data;
 using com.tinylabproductions.TLPLib.Functional;
-using com.tinylabproductions.TLPLib.Reactive;
 using static com.tinylabproductions.TLPLib.Data.typeclasses.Numeric;
 
 namespace Assets.Code.Models {

@@ -5,6 +5,5 @@ namespace Assets.Code.Models {
   public struct LevelId {
     public readonly int id;
     public LevelId(int id) { this.id = id; }
-    public override string ToString() => $"{nameof(LevelId)}({id})";
   }
 }

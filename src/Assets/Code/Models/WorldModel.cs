@@ -65,7 +65,5 @@ namespace Assets.Code.Models {
       _levelsCompleted.value = levelPrefs.Count(p => (p.value & 1) != 0);
       _totalStars.value = levelPrefs.Sum(p => Enumerable.Range(1, 4).Count(bit => (p.value & (1u << bit)) != 0));
     }
-
-    public override string ToString() => $"{nameof(WorldModel)}({name})";
   }
 }

@@ -1,6 +1,5 @@
 using Assets.Code.Screens.enums;
 using com.tinylabproductions.TLPLib.Functional;
-using UnityEngine;
 
 namespace Assets.Code.Screens {
   public interface IScreen {
@@ -9,6 +8,5 @@ namespace Assets.Code.Screens {
     Option<string> nameSuffix { get; }
     /// <summary>A scene hidden while the screen is not shown.</summary>
     Option<IScreenAssociatedScene> associatedScene { get; }
-    GameObject gameObject { get; }
   }
 }

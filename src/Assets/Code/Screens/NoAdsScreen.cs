@@ -2,12 +2,8 @@ using Assets.Code.Models;
 using Assets.Code.Screens.Unlock;
 using Assets.Code.UI;
 using Assets.modules.screen_controller;
-using com.tinylabproductions.TLPLib.Data;
-using com.tinylabproductions.TLPLib.Logger;
-using DG.Tweening;
 using JetBrains.Annotations;
 using System.Collections.Immutable;
-using UnityEngine;
 
 namespace Assets.Code.Screens
 {

@@ -4,7 +4,6 @@ using Assets.Code;
 using com.tinylabproductions.TLPLib.Extensions;
 using com.tinylabproductions.TLPLib.Functional;
 using UnityEngine;
-using Random = UnityEngine.Random;
 
 namespace Assets.MiniScripts.CodeEvents {
     /// <summary>

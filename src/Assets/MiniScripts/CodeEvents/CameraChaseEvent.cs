@@ -3,7 +3,6 @@ using Assets.Code.Screens.PlayScreen;
 using UnityEngine;
 using JetBrains.Annotations;
 using Assets.Code.Screens.PlayScreen.Init;
-using com.tinylabproductions.TLPLib.Functional;
 
 namespace Assets.MiniScripts.CodeEvents {
   [AddComponentMenu("")]

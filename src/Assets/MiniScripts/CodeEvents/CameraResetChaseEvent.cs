@@ -2,7 +2,6 @@ using Assets.modules.code_events.Events;
 using Assets.Code.Screens.PlayScreen;
 using UnityEngine;
 using Assets.Code.Screens.PlayScreen.Init;
-using com.tinylabproductions.TLPLib.Functional;
 
 namespace Assets.MiniScripts.CodeEvents {
   [AddComponentMenu("")]

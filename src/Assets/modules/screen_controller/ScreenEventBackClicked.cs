@@ -2,6 +2,5 @@ namespace Assets.modules.screen_controller {
   public class ScreenEventBackClicked : ScreenEvent {
     public static readonly ScreenEventBackClicked default_ = new ScreenEventBackClicked();
     ScreenEventBackClicked() {}
-    public override string ToString() => nameof(ScreenEventBackClicked);
   }
 }

@@ -2,9 +2,7 @@ using System.Collections;
 using System.Linq;
 using AdvancedInspector;
 using Assets.modules.code_events.Events;
-using com.tinylabproductions.TLPLib.Components.Forwarders;
 using com.tinylabproductions.TLPLib.Data;
-using com.tinylabproductions.TLPLib.Tween.fun_tween.serialization.eases;
 using JetBrains.Annotations;
 using UnityEngine;
 

@@ -11,7 +11,6 @@ using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.ResourceReference;
 using com.tinylabproductions.TLPLib.unity_serialization;
 using com.tinylabproductions.TLPLib.Components;
-using com.tinylabproductions.TLPLib.Extensions;
 using UnityEngine;
 
 namespace Assets.Code.Ads.GreedyGame {

@@ -4,8 +4,6 @@ using com.tinylabproductions.TLPGame.user_consent;
 using com.tinylabproductions.TLPLib.Extensions;
 using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.Logger;
-using com.tinylabproductions.TLPLib.Reactive;
-using UnityEngine;
 
 namespace Assets.Code.Screens.Bindings {
   public class DataCollectionToggle : ToggleBinding {

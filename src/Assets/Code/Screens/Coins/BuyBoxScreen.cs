@@ -8,7 +8,6 @@ using Assets.Code.Screens.Factories;
 using Assets.Code.Screens.Dialog;
 using DG.Tweening;
 using com.tinylabproductions.TLPLib.Components;
-using com.tinylabproductions.TLPLib.Functional;
 using F = com.tinylabproductions.TLPLib.Functional.F;
 
 namespace Assets.Code.Screens.Coins {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using com.tinylabproductions.TLPLib.Data;
 using com.tinylabproductions.TLPLib.Extensions;
 using com.tinylabproductions.TLPLib.Functional;
-using com.tinylabproductions.TLPLib.Reactive;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -4,6 +4,5 @@ namespace Assets.Code.Screens.Events {
   public class ScreenEventBuyBoxClicked : ScreenEvent {
     public static readonly ScreenEventBuyBoxClicked instance = new ScreenEventBuyBoxClicked();
     ScreenEventBuyBoxClicked() {}
-    public override string ToString() => nameof(ScreenEventBuyBoxClicked);
   }
 }

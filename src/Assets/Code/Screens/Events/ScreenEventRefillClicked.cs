@@ -14,7 +14,5 @@ namespace Assets.Code.Screens.Events {
       this.mode = mode;
       this.analyticsScreenName = analyticsScreenName;
     }
-
-    public override string ToString() => $"{nameof(ScreenEventRefillClicked)}({mode}, {analyticsScreenName})";
   }
 }

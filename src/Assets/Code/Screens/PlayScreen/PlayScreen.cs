@@ -132,7 +132,6 @@ namespace Assets.Code.Screens.PlayScreen {
 
     /// <summary>Moves from the offset now in use to the given one over its duration.</summary>
     public CameraOffsetData customCameraOffset {
-      get => _customCameraOffset;
       set {
         offsetFrom = cameraOffset;
         offsetSetAt = Time.time;

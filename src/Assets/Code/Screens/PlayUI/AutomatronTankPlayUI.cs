@@ -1,12 +1,10 @@
 namespace Assets.Code.Screens.PlayUI {
   using Cars.Projectiles;
   using com.tinylabproductions.TLPGame.Components.Controller;
-  using com.tinylabproductions.TLPLib.dispose;
   using JetBrains.Annotations;
   using Modules;
   using Transformers;
   using UnityEngine;
-  using UnityEngine.UI;
 
   /// <summary>
   /// Layout with both a transform button and a fire button; the fire button is shown only while the

@@ -1,7 +1,6 @@
 namespace Assets.Code.Screens.PlayUI {
   using Cars.Projectiles;
   using com.tinylabproductions.TLPGame.Components.Controller;
-  using com.tinylabproductions.TLPLib.dispose;
   using JetBrains.Annotations;
   using Modules;
   using Transformers;

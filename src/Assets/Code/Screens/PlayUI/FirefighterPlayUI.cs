@@ -4,11 +4,9 @@ using com.tinylabproductions.TLPLib.Components;
 using com.tinylabproductions.TLPLib.Concurrent;
 using com.tinylabproductions.TLPLib.Extensions;
 using com.tinylabproductions.TLPLib.Functional;
-using com.tinylabproductions.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.UI;
 
 namespace Assets.Code.Screens.PlayUI {
   /** Controlled by [[FirefighterCannon]] **/

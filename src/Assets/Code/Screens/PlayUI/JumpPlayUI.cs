@@ -4,11 +4,9 @@ using com.tinylabproductions.TLPGame.Components.Controller;
 using com.tinylabproductions.TLPLib.Components;
 using com.tinylabproductions.TLPLib.Components.dispose;
 using com.tinylabproductions.TLPLib.Extensions;
-using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Assets.Code.Screens.PlayUI {
   public class JumpPlayUI : StandardPlayUI {

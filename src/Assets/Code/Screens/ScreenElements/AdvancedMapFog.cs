@@ -1,6 +1,5 @@
 using System;
 using Assets.Code.Models;
-using com.tinylabproductions.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
 

@@ -2,13 +2,7 @@ using System.Collections.Generic;
 using JetBrains.Annotations;
 using Assets.Code.Extensions;
 using Assets.Code.Models;
-using com.tinylabproductions.TLPLib.Extensions;
-using com.tinylabproductions.TLPLib.Functional;
-using com.tinylabproductions.TLPLib.Logger;
 using com.tinylabproductions.TLPLib.Reactive;
-using com.tinylabproductions.TLPLib.unity_serialization;
-using com.tinylabproductions.TLPLib.validations;
-using UnityEngine;
 using UnityEngine.EventSystems;
 
 namespace Assets.Code.Screens.ScreenElements {

@@ -6,7 +6,6 @@ using Assets.Code.Extensions;
 using Assets.Code.Models;
 using com.tinylabproductions.TLPLib.Components.ui;
 using com.tinylabproductions.TLPLib.Extensions;
-using com.tinylabproductions.TLPLib.Functional;
 
 namespace Assets.Code.Screens.ScreenElements {
   public class LevelSelectPanelGrid : LevelSelectPanelBase, IWorldBoundedScreenElement {

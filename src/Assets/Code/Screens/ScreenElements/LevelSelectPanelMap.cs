@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using JetBrains.Annotations;
 using com.tinylabproductions.TLPLib.Logger;
 using UnityEngine;
-using com.tinylabproductions.TLPLib.Functional;
 using Assets.Code.Extensions;
-using com.tinylabproductions.TLPLib.Extensions;
 using com.tinylabproductions.TLPLib.unity_serialization;
 using com.tinylabproductions.TLPLib.validations;
 

@@ -1,6 +1,5 @@
 using Assets.Code.Models;
 using Assets.modules.legacy_block_bar;
-using com.tinylabproductions.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
 

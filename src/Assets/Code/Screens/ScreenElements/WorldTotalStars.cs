@@ -1,6 +1,5 @@
 using JetBrains.Annotations;
 using Assets.Code.Models;
-using com.tinylabproductions.TLPLib.Reactive;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using com.tinylabproductions.TLPGame.tlpiab;
 using com.tinylabproductions.TLPLib.Components;
-using com.tinylabproductions.TLPLib.Concurrent;
 using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.Reactive;
 using Assets.Code.Screens.enums;

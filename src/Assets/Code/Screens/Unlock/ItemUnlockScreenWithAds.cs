@@ -1,6 +1,5 @@
 using com.tinylabproductions.TLPGame.AdNetworks;
 using com.tinylabproductions.TLPGame.Analytics;
-using com.tinylabproductions.TLPGame.tlpiab;
 using com.tinylabproductions.TLPLib.Components;
 using com.tinylabproductions.TLPLib.Concurrent;
 using com.tinylabproductions.TLPLib.dispose;

@@ -1,9 +1,7 @@
 using com.tinylabproductions.TLPGame.AdNetworks;
 using com.tinylabproductions.TLPGame.Analytics;
-using com.tinylabproductions.TLPGame.tlpiab;
 using com.tinylabproductions.TLPLib.Components;
 using com.tinylabproductions.TLPLib.Concurrent;
-using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.Reactive;
 using Assets.Code.Models;
 using Assets.Code.Screens.enums;

@@ -1,5 +1,3 @@
-using UnityEngine;
-using UnityEngine.Events;
 
 namespace Assets.Code.Screens.enums {
   /// <summary>

@@ -1,5 +1,4 @@
 using com.tinylabproductions.TLPLib.Functional;
-using UnityEngine;
 
 namespace Assets.Code.Screens.enums {
   public class MascotTriggers2 {

@@ -1,4 +1,3 @@
-using com.tinylabproductions.TLPLib.Data;
 using com.tinylabproductions.TLPLib.Data.typeclasses;
 using com.tinylabproductions.TLPLib.Functional;
 using JetBrains.Annotations;
