@@ -9,7 +9,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 namespace com.tinylabproductions.TLPLib.Components.Interfaces {
-  using com.tinylabproductions.TLPLib.Reactive;
   public interface IMB_Awake { void Awake(); }
   public interface IMB_Start { void Start(); }
   public interface IMB_OnEnable { void OnEnable(); }
@@ -97,11 +96,7 @@ namespace com.tinylabproductions.TLPLib.Components.ui {
     public int elementsCount => elements.Count;
 
     public void editElements(Act<List<A>> edit, bool rebuildArrows = true, bool destroy = false) {
-      var before = elements.ToArray();
       edit(elements);
-      if (destroy)
-        foreach (var e in before)
-          if (!elements.Contains(e) && e.gameObject) Destroy(e.gameObject);
       foreach (var e in elements)
         if (e.gameObject.transform.parent != transform) e.gameObject.transform.SetParent(transform, false);
       setPage(_page.value);

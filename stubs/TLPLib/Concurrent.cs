@@ -56,7 +56,6 @@ namespace com.tinylabproductions.TLPLib.Concurrent {
       onComplete(a => rx.value = F.some(a));
       return rx;
     }
-    public override string ToString() => $"Future({_value})";
   }
 
   public static class Future {
@@ -93,7 +92,6 @@ namespace com.tinylabproductions.TLPLib.Concurrent {
       }
     }
 
-    public static Coroutine StartCoroutine(IEnumerator e) => start(helper, e);
     public static Future<A> toFuture<A>(Reactive.IObservable<A> o) => o.toFuture();
     internal static Coroutine start(MonoBehaviour behaviour, IEnumerator e) {
       var c = behaviour.StartCoroutine(e);
@@ -110,7 +108,6 @@ namespace com.tinylabproductions.TLPLib.Concurrent {
 
     public static Coroutine NextFrame(Action act) => start(helper, nextFrameEnumerator(act));
     public static Coroutine NextFrame(GameObject go, Action act) => start(on(go), nextFrameEnumerator(act));
-    public static Coroutine NextFrame(MonoBehaviour behaviour, Action act) => start(behaviour, nextFrameEnumerator(act));
     static IEnumerator nextFrameEnumerator(Action act) {
       yield return null;
       act();
@@ -131,7 +128,6 @@ namespace com.tinylabproductions.TLPLib.Concurrent {
     }
 
     // Calls f every given seconds (the first time after one interval) while it answers true.
-    public static Coroutine EveryXSeconds(float seconds, Fn<bool> f) => start(helper, everyXSecondsEnumerator(seconds, f));
     public static Coroutine EveryXSeconds(float seconds, MonoBehaviour behaviour, Fn<bool> f) =>
       start(behaviour, everyXSecondsEnumerator(seconds, f));
     static IEnumerator everyXSecondsEnumerator(float seconds, Fn<bool> f) {
@@ -148,11 +144,11 @@ namespace com.tinylabproductions.TLPLib.Concurrent {
 
   // A coroutine started on a behaviour; disposing it stops it.
   public class UnityCoroutine : IDisposable {
-    public readonly Coroutine coroutine;
+    readonly Coroutine coroutine;
+    bool finished;
     public UnityCoroutine(MonoBehaviour behaviour, IEnumerator enumerator) {
       coroutine = ASync.start(behaviour, run(enumerator));
     }
-    public bool finished { get; private set; }
     IEnumerator run(IEnumerator e) {
       while (!finished && e.MoveNext()) yield return e.Current;
       finished = true;

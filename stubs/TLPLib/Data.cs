@@ -17,7 +17,6 @@ namespace com.tinylabproductions.TLPLib.Data {
     public readonly int x, y;
     public Point2D(int x, int y) { this.x = x; this.y = y; }
     public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.x + b.x, a.y + b.y);
-    public static Point2D operator -(Point2D a, Point2D b) => new Point2D(a.x - b.x, a.y - b.y);
     public static bool operator ==(Point2D a, Point2D b) => a.Equals(b);
     public static bool operator !=(Point2D a, Point2D b) => !a.Equals(b);
     public bool Equals(Point2D o) => x == o.x && y == o.y;
@@ -40,7 +39,6 @@ namespace com.tinylabproductions.TLPLib.Data {
     public float from => _from;
     public float to => _to;
     public float random => UnityEngine.Random.Range(_from, _to);
-    public override string ToString() => $"FRange({_from}..{_to})";
   }
 
   // A pure random generator: each call gives a value and the next generator through its ref.
@@ -67,41 +65,31 @@ namespace com.tinylabproductions.TLPLib.Data {
     public float nextFloatInRange(FRange range, ref Rng rng) => range.from + (range.to - range.from) * nextFloat(ref rng);
   }
 
-  public readonly struct Duration : IEquatable<Duration> {
-    public readonly int millis;
-    public Duration(int millis) { this.millis = millis; }
-    public float seconds => millis / 1000f;
-    public bool Equals(Duration o) => millis == o.millis;
-    public override bool Equals(object obj) => obj is Duration o && Equals(o);
-    public override int GetHashCode() => millis;
-    public override string ToString() => $"{seconds}s";
+  public readonly struct Duration {
+    public readonly float seconds;
+    public Duration(float seconds) { this.seconds = seconds; }
   }
 
   public static class DurationExts {
-    public static Duration seconds(this int s) => new Duration(s * 1000);
-    public static Duration seconds(this float s) => new Duration((int) Math.Round(s * 1000));
+    public static Duration seconds(this int s) => new Duration(s);
+    public static Duration seconds(this float s) => new Duration(s);
   }
 
   public readonly struct Percentage {
     public readonly float value;
     public Percentage(float value) { this.value = value; }
-    public override string ToString() => $"{value * 100}%";
   }
 
   public readonly struct Url : IEquatable<Url> {
     public readonly string url;
-    public Url(string url) { this.url = url; }
     public static explicit operator string(Url u) => u.url;
     public bool Equals(Url o) => url == o.url;
-    public override bool Equals(object obj) => obj is Url o && Equals(o);
     public override int GetHashCode() => url?.GetHashCode() ?? 0;
-    public override string ToString() => url;
   }
 
   public readonly struct ScreenPosition {
     public readonly float x, y;
     public ScreenPosition(float x, float y) { this.x = x; this.y = y; }
-    public override string ToString() => $"ScreenPosition({x}, {y})";
   }
 
   public class RuntimeSceneRef {
@@ -150,7 +138,7 @@ namespace com.tinylabproductions.TLPLib.Data {
       public string serialize(A a) => ser(a);
       public Option<A> deserialize(string s) => de(s);
     }
-    public static ISerializedRW<A> lambda<A>(Fn<A, string> ser, Fn<string, Option<A>> de) => new Lambda<A>(ser, de);
+    static ISerializedRW<A> lambda<A>(Fn<A, string> ser, Fn<string, Option<A>> de) => new Lambda<A>(ser, de);
     static readonly CultureInfo c = CultureInfo.InvariantCulture;
     public static readonly ISerializedRW<byte> byte_ =
       lambda<byte>(b => b.ToString(c), s => byte.TryParse(s, NumberStyles.Integer, c, out var b) ? F.some(b) : F.none<byte>());
@@ -176,7 +164,7 @@ namespace com.tinylabproductions.TLPLib.Data {
 
   // A reactive value kept in PlayerPrefs under its key: every read and write goes to the prefs.
   public class PrefVal<A> : RxRef<A> {
-    public readonly string key;
+    readonly string key;
     readonly A defaultValue;
     readonly ISerializedRW<A> rw;
     public PrefVal(string key, A defaultValue, ISerializedRW<A> rw) : base(defaultValue) {
@@ -187,11 +175,10 @@ namespace com.tinylabproductions.TLPLib.Data {
     protected override A read() =>
       PlayerPrefs.HasKey(key) ? rw.deserialize(PlayerPrefs.GetString(key)).getOrElse(defaultValue) : defaultValue;
     protected override void write(A a) => PlayerPrefs.SetString(key, rw.serialize(a));
-    public override string ToString() => $"PrefVal({key}: {value})";
   }
 
   public class PrefValStorage {
-    public PrefVal<A> custom<A>(string key, A defaultValue, ISerializedRW<A> rw) => new PrefVal<A>(key, defaultValue, rw);
+    PrefVal<A> custom<A>(string key, A defaultValue, ISerializedRW<A> rw) => new PrefVal<A>(key, defaultValue, rw);
     public PrefVal<uint> uinteger(string key, uint defaultValue) => custom(key, defaultValue, SerializedRW.uinteger);
     public PrefVal<bool> boolean(string key, bool defaultValue) => custom(key, defaultValue, SerializedRW.boolean);
     public PrefVal<DateTime> dateTime(string key, DateTime defaultValue) => custom(key, defaultValue, SerializedRW.dateTime);

@@ -9,7 +9,7 @@ namespace com.tinylabproductions.TLPLib.dispose {
     void track(IDisposable a);
   }
 
-  public class DisposableTracker : IDisposableTracker, IDisposable {
+  public class DisposableTracker : IDisposableTracker {
     readonly List<IDisposable> list = new List<IDisposable>();
     public void track(IDisposable a) => list.Add(a);
     public void Dispose() {

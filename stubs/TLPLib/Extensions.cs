@@ -18,7 +18,6 @@ namespace com.tinylabproductions.TLPLib.Extensions {
   }
 
   public static class ComponentExts {
-    public static Option<A> GetComponentOption<A>(this Component c) => F.opt(c.GetComponent<A>());
     public static IObservable<Unit> uiClick(this Component c) => c.gameObject.uiClick();
     public static A clone<A>(this A c, Transform parent = null) where A : Component =>
       UnityEngine.Object.Instantiate(c, parent, false);
@@ -33,7 +32,6 @@ namespace com.tinylabproductions.TLPLib.Extensions {
   }
 
   public static class VectorExts {
-    public static Vector3 withX(this Vector3 v, float x) => new Vector3(x, v.y, v.z);
     public static Vector3 withY(this Vector3 v, float y) => new Vector3(v.x, y, v.z);
     public static Vector3 withZ(this Vector3 v, float z) => new Vector3(v.x, v.y, z);
     public static Vector2 withX(this Vector2 v, float x) => new Vector2(x, v.y);

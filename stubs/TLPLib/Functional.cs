@@ -1,27 +1,18 @@
 // Stand-in for the studio's library (com.tinylabproductions.TLPLib.Functional): Option, Either, Tpl, These, Unit, LazyVal, F and the Fn/Act delegates.
 using System.Collections;
 using System.Collections.Generic;
-using com.tinylabproductions.TLPLib.Functional;
 
 namespace System {
   public delegate R Fn<out R>();
   public delegate R Fn<in A, out R>(A a);
   public delegate R Fn<in A, in B, out R>(A a, B b);
-  public delegate R Fn<in A, in B, in C, out R>(A a, B b, C c);
-  public delegate void Act();
   public delegate void Act<in A>(A a);
-  public delegate void Act<in A, in B>(A a, B b);
 }
 
 namespace com.tinylabproductions.TLPLib.Functional {
   using System;
 
-  public readonly struct Unit : IEquatable<Unit> {
-    public bool Equals(Unit other) => true;
-    public override bool Equals(object obj) => obj is Unit;
-    public override int GetHashCode() => 0;
-    public override string ToString() => "()";
-  }
+  public readonly struct Unit {}
 
   public readonly struct Option<A> : IEquatable<Option<A>>, IEnumerable<A> {
     public static readonly Option<A> None = default;
@@ -68,8 +59,6 @@ namespace com.tinylabproductions.TLPLib.Functional {
     public void voidFold(Act<A> onLeft, Act<B> onRight) { if (isRight) onRight(right); else onLeft(left); }
     public bool Equals(Either<A, B> o) => isRight == o.isRight && (isRight
       ? EqualityComparer<B>.Default.Equals(right, o.right) : EqualityComparer<A>.Default.Equals(left, o.left));
-    public override bool Equals(object obj) => obj is Either<A, B> o && Equals(o);
-    public override int GetHashCode() => isRight ? EqualityComparer<B>.Default.GetHashCode(right) : ~EqualityComparer<A>.Default.GetHashCode(left);
     public override string ToString() => isRight ? $"Right({right})" : $"Left({left})";
   }
 
@@ -81,7 +70,6 @@ namespace com.tinylabproductions.TLPLib.Functional {
     public readonly Option<A> thisValue;
     public readonly Option<B> thatValue;
     public These(Option<A> thisValue, Option<B> thatValue) { this.thisValue = thisValue; this.thatValue = thatValue; }
-    public override string ToString() => $"These({thisValue}, {thatValue})";
   }
 
   public sealed class LazyVal<A> {

@@ -1,24 +1,21 @@
 // Stand-in for the studio's library (com.tinylabproductions.TLPLib.Logger): a logger with levels that writes to the engine's recorded log.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace com.tinylabproductions.TLPLib.Logger {
   public interface ILog {
-    Log.Level level { get; set; }
+    Log.Level level { get; }
     void debug(string msg, UnityEngine.Object context = null);
-    void info(string msg, UnityEngine.Object context = null);
     void warn(string msg, UnityEngine.Object context = null);
     void error(string msg, UnityEngine.Object context = null);
-    void error(Exception e, UnityEngine.Object context = null);
   }
 
   public static class Log {
-    public enum Level : byte { VERBOSE, DEBUG, INFO, WARN, ERROR }
-    public static ILog d = new DefaultLog();
+    public enum Level : byte { DEBUG, INFO, WARN, ERROR }
+    public static readonly ILog d = new DefaultLog();
 
     public class DefaultLog : ILog {
-      public Level level { get; set; } = Level.INFO;
+      public Level level { get; } = Level.INFO;
       public readonly List<(Level level, string message)> messages = new List<(Level, string)>();
       void log(Level l, string msg, UnityEngine.Object context) {
         if (l < level) return;
@@ -29,16 +26,13 @@ namespace com.tinylabproductions.TLPLib.Logger {
         else Debug.Log(line);
       }
       public void debug(string msg, UnityEngine.Object context = null) => log(Level.DEBUG, msg, context);
-      public void info(string msg, UnityEngine.Object context = null) => log(Level.INFO, msg, context);
       public void warn(string msg, UnityEngine.Object context = null) => log(Level.WARN, msg, context);
       public void error(string msg, UnityEngine.Object context = null) => log(Level.ERROR, msg, context);
-      public void error(Exception e, UnityEngine.Object context = null) => log(Level.ERROR, e.ToString(), context);
     }
   }
 
   public static class ILogExts {
-    public static bool willLog(this ILog log, Log.Level l) => l >= log.level;
-    public static bool isDebug(this ILog log) => log.willLog(Log.Level.DEBUG);
-    public static bool isWarn(this ILog log) => log.willLog(Log.Level.WARN);
+    public static bool isDebug(this ILog log) => log.level <= Log.Level.DEBUG;
+    public static bool isWarn(this ILog log) => log.level <= Log.Level.WARN;
   }
 }

@@ -18,7 +18,6 @@ namespace com.tinylabproductions.TLPLib.unity_serialization {
       _value = value.__unsafeGetValue;
       return this;
     }
-    public override string ToString() => $"UnityOption({value})";
   }
 
   [Serializable] public class UnityOptionTransform : UnityOption<Transform> {}
@@ -34,9 +33,7 @@ namespace com.tinylabproductions.TLPLib.validations {
 namespace com.tinylabproductions.TLPLib.Utilities {
   public readonly struct ErrorMsg {
     public readonly string s;
-    public readonly UnityEngine.Object context;
-    public ErrorMsg(string s, UnityEngine.Object context = null) { this.s = s; this.context = context; }
-    public override string ToString() => s;
+    public ErrorMsg(string s, UnityEngine.Object context) { this.s = s; }
   }
 
   // An object that reports its own setup errors.
@@ -46,18 +43,15 @@ namespace com.tinylabproductions.TLPLib.Utilities {
 }
 
 namespace com.tinylabproductions.TLPLib.Compare {
-  public enum Operator : byte { Equal, NotEqual, GreaterThan, GreaterThanOrEqual, LessThan, LessThanOrEqual }
+  public enum Operator : byte { Equal, GreaterThan, LessThan }
 
   public static class OperatorUtils {
     public static bool compare<A>(Operator op, A a, A b) where A : IComparable<A> {
       var c = a.CompareTo(b);
       switch (op) {
         case Operator.Equal: return c == 0;
-        case Operator.NotEqual: return c != 0;
         case Operator.GreaterThan: return c > 0;
-        case Operator.GreaterThanOrEqual: return c >= 0;
         case Operator.LessThan: return c < 0;
-        case Operator.LessThanOrEqual: return c <= 0;
         default: throw new ArgumentOutOfRangeException(nameof(op), op, null);
       }
     }
@@ -79,13 +73,9 @@ namespace com.tinylabproductions.TLPLib.Filesystem {
     public readonly string path;
     PathStr(string path) { this.path = path; }
     public static PathStr a(string path) => new PathStr(path);
-    public override string ToString() => path;
   }
 }
 
 namespace com.tinylabproductions.TLPLib.ResourceReference {
-  public class ResourceReference<A> : ScriptableObject where A : UnityEngine.Object {
-    [SerializeField] A _reference;
-    public A reference => _reference;
-  }
+  public class ResourceReference<A> : ScriptableObject where A : UnityEngine.Object {}
 }

@@ -89,7 +89,6 @@ namespace com.tinylabproductions.TLPLib.Reactive {
     // also reached without importing this namespace (CarAudio)
     public ISubscription subscribe(GameObject tracker, Act<A> onEvent) => subscribe(tracker.asDisposableTracker(), onEvent);
     public ISubscription subscribeWithoutEmit(IDisposableTracker tracker, Act<A> onChange) => changes.subscribe(tracker, onChange);
-    public override string ToString() => $"RxRef({value})";
   }
 
   public static class RxRef {
@@ -119,7 +118,6 @@ namespace com.tinylabproductions.TLPLib.Reactive {
       tracker.track(sub);
       return sub;
     }
-    public override string ToString() => $"RxVal({value})";
   }
 
   public static class RxVal {

@@ -14,7 +14,6 @@ namespace com.tinylabproductions.TLPLib.Tween.fun_tween {
 
   public static class Eases {
     public static readonly Ease linear = t => t;
-    public static readonly Ease quadIn = t => t * t;
     public static readonly Ease quadOut = t => t * (2 - t);
     public static readonly Ease quadInOut = t => t < .5f ? 2 * t * t : -1 + (4 - 2 * t) * t;
     public static readonly Ease sineIn = t => 1 - Mathf.Cos(t * Mathf.PI / 2);
@@ -43,10 +42,9 @@ namespace com.tinylabproductions.TLPLib.Tween.fun_tween {
       this.start = start; this.end = end; this.ease = ease; this.duration = duration;
       this.target = target; this.lerp = lerp; this.mutator = mutator;
     }
-    public A valueAt(float t) => lerp(start, end, ease(duration <= 0 ? 1 : Mathf.Clamp01(t / duration)));
     public void setRelativeTimePassed(float t, bool playingForwards) {
       if (target is UnityEngine.Object o && !o) return;
-      mutator(valueAt(t), target, false);
+      mutator(lerp(start, end, ease(duration <= 0 ? 1 : Mathf.Clamp01(t / duration))), target, false);
     }
   }
 
@@ -102,7 +100,7 @@ namespace com.tinylabproductions.TLPLib.Tween.fun_tween {
 
   // Plays a timeline forwards or backwards, time scaled, advancing every frame.
   public class TweenManager {
-    public readonly TweenTimeline timeline;
+    readonly TweenTimeline timeline;
     public float timescale = 1;
     public float time { get; private set; }
     public bool forwards { get; private set; } = true;
@@ -122,7 +120,7 @@ namespace com.tinylabproductions.TLPLib.Tween.fun_tween {
       isPlaying = false;
       TweenManagerRunner.remove(this);
     }
-    public void setTime(float t) {
+    void setTime(float t) {
       time = Mathf.Clamp(t, 0, timeline.duration);
       timeline.setRelativeTimePassed(time, forwards);
     }
@@ -157,26 +155,17 @@ namespace com.tinylabproductions.TLPLib.Tween.fun_tween {
 }
 
 namespace com.tinylabproductions.TLPLib.Tween.fun_tween.serialization.eases {
-  using com.tinylabproductions.TLPLib.Reactive;
-  public enum SimpleSerializedEase : byte { Linear, InQuad, OutQuad, InOutQuad, InSine, InCircular }
+  public enum SimpleSerializedEase : byte { Linear, InOutQuad }
 
   [Serializable]
   public class SerializedEase {
     [SerializeField] SimpleSerializedEase _simple;
     public SerializedEase(SimpleSerializedEase simple) { _simple = simple; }
-    public Ease ease => _simple switch {
-      SimpleSerializedEase.InQuad => Eases.quadIn,
-      SimpleSerializedEase.OutQuad => Eases.quadOut,
-      SimpleSerializedEase.InOutQuad => Eases.quadInOut,
-      SimpleSerializedEase.InSine => Eases.sineIn,
-      SimpleSerializedEase.InCircular => Eases.circularIn,
-      _ => Eases.linear
-    };
+    public Ease ease => _simple == SimpleSerializedEase.InOutQuad ? Eases.quadInOut : Eases.linear;
   }
 }
 
 namespace com.tinylabproductions.TLPLib.Tween.fun_tween.serialization.tweeners {
-  using com.tinylabproductions.TLPLib.Reactive;
   using com.tinylabproductions.TLPLib.Tween.fun_tween.serialization.eases;
 
   // A timeline element set up in the scene: a component that makes its element for a FunTweenManager.
@@ -200,24 +189,21 @@ namespace com.tinylabproductions.TLPLib.Tween.fun_tween.serialization.tweeners {
     [SerializeField] SerializedEase _ease = new SerializedEase(SimpleSerializedEase.Linear);
     [SerializeField] T _target;
     readonly TweenLerp<A> lerp;
-    readonly Fn<T, A> extract;
     readonly TweenMutator<A, T> mutator;
 
     protected SerializedTweener(
       TweenLerp<A> lerp, SerializedTweenerOps.Add<A> add, Fn<T, A> extract, TweenMutator<A, T> mutator, A defaultValue
     ) {
-      this.lerp = lerp; this.extract = extract; this.mutator = mutator;
+      this.lerp = lerp; this.mutator = mutator;
       _start = _end = defaultValue;
     }
 
-    public A currentValue => extract(_target);
     public override TweenTimelineElement toTimelineElement() =>
       new Tweener<A, T>(_start, _end, _ease.ease, _duration, _target, lerp, mutator);
   }
 }
 
 namespace com.tinylabproductions.TLPLib.Tween.fun_tween.serialization.manager {
-  using com.tinylabproductions.TLPLib.Reactive;
   using com.tinylabproductions.TLPLib.Tween.fun_tween.serialization.tweeners;
 
   public class FunTweenManager : MonoBehaviour {

@@ -22,13 +22,8 @@ namespace com.tinylabproductions.TLPLib.Data.typeclasses {
   public interface Comparable<in A> { int compare(A a, A b); }
 
   public static class Comparable {
-    class Lambda<A> : Comparable<A> {
-      readonly Fn<A, A, int> f;
-      public Lambda(Fn<A, A, int> f) { this.f = f; }
-      public int compare(A a, A b) => f(a, b);
-    }
-    public static Comparable<A> lambda<A>(Fn<A, A, int> f) => new Lambda<A>(f);
-    public static readonly Comparable<float> float_ = lambda<float>((a, b) => a.CompareTo(b));
+    class Float : Comparable<float> { public int compare(float a, float b) => a.CompareTo(b); }
+    public static readonly Comparable<float> float_ = new Float();
   }
 
   public static class ComparableExts {
