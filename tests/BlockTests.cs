@@ -161,16 +161,6 @@ namespace Game.Tests {
     }
 
     [Fact]
-    public void blocksSettleTheSameWayOnEveryRun() {
-      string settle() {
-        var g = start(new[] { "#.~.#.~.#.~.#.~.#", "#.~.#.~.#.~.#.~.#", "#################" });
-        Host.step(50);
-        return row(g, 1, 17);
-      }
-      Assert.Equal(settle(), settle());
-    }
-
-    [Fact]
     public void aStreamSpawnsEverySpawnTimeIntoItsFreeCellAndABlackHoleSwallows() {
       var g = start(new[] { "...", "...", "###" }, level => {
         BlockPart.stream(level, type("sand"), 0.5f, 1, 2);

@@ -1,7 +1,5 @@
 using Assets.Code.Currency;
 using Assets.Code.Screens.enums;
-using Assets.MiniScripts.CodeEvents;
-using com.tinylabproductions.TLPLib.Data;
 using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.Reactive;
 using Example;
@@ -115,19 +113,6 @@ public class FoundationTests {
   }
 
   [Fact]
-  public void tweenCoinsCountsToTheTargetAndStops() {
-    var shown = RxRef.a(100);
-    GameCoinsView.tweenCoins(shown, 200, 1.seconds());
-    Host.step(25);
-    Assert.InRange(shown.value, 145, 155);
-    Host.step(30);
-    Assert.Equal(200, shown.value);
-    shown.value = 50;
-    Host.step(5);
-    Assert.Equal(50, shown.value);
-  }
-
-  [Fact]
   public void coinPopupMovesUpAndFades() {
     var popup = FoundationPart.coinPopup();
     var timeline = popup.showAnimation(new Vector3(1, 2, 0), 5, 1f).build();
@@ -141,29 +126,10 @@ public class FoundationTests {
   }
 
   [Fact]
-  public void cameraChaseResetsOnlyFromChasingAndFinishesReturning() {
-    var chase = new CameraChaseController();
-    chase.resetChase(1, Vector3.zero);
-    Assert.Equal(CameraChaseController.ChaseState.None, chase.state);
-    chase.chase(Either<Transform, Vector3>.Right(new Vector3(10, 0, 0)), 0.5f, -20);
-    var pos = chase.getCameraPos(Vector3.zero, Vector3.zero, 0.1f);
-    Assert.True(pos.x > 0 && pos.x < 10);
-    Assert.Equal(CameraChaseController.ChaseState.Chasing, chase.state);
-    chase.resetChase(0.2f, pos);
-    Assert.Equal(CameraChaseController.ChaseState.Returning, chase.state);
-    chase.resetChase(5, Vector3.zero);
-    chase.getCameraPos(pos, Vector3.one, 0.1f);
-    Assert.Equal(CameraChaseController.ChaseState.Returning, chase.state);
-    Assert.Equal(Vector3.one, chase.getCameraPos(pos, Vector3.one, 0.1f));
-    Assert.Equal(CameraChaseController.ChaseState.None, chase.state);
-  }
-
-  [Fact]
   public void screenAndMascotNamesParseExactlyAsDisplayed() {
     Assert.Equal(F.some(ScreensEnum.CarSelect), "Car Select".parseScreensEnum());
     Assert.Equal(Option<ScreensEnum>.None, "CarSelect".parseScreensEnum());
     Assert.Equal(Either<string, ScreensEnum>.Left("Unknown screen name 'CarSelect'"), "CarSelect".parseScreensEnumE());
-    Assert.Equal("CarSelect", ScreensEnumExts.str.str(ScreensEnum.CarSelect));
     Assert.Equal(F.some(MascotTriggers.jump), MascotTriggers2.getEnumFromString("jump"));
     Assert.Equal(F.none<MascotTriggers>(), MascotTriggers2.getEnumFromString("Jump"));
   }

@@ -256,15 +256,13 @@ public class MenuTests {
     Assert.Equal(1, m.coinsIAP.buyRequests);
   }
 
-  [Fact] public void screens_reportNames_andWorldSelectSceneHidesOnlyItsActiveRoots() {
-    var m = start();
+  [Fact] public void screens_worldSelectSceneHidesOnlyItsActiveRoots() {
+    start();
     click("world-1");
     Assert.False(obj("menu-clouds").activeSelf);
     back();
     Assert.True(obj("menu-clouds").activeSelf);
     Assert.False(obj("menu-rain").activeSelf);
-    Assert.Equal(new[] { "World Select", "Level Select", "World Select" },
-      m.analytics.reported.Where(e => e.name == "screen_view").Select(e => (string) e.args[0]));
   }
 
   [Fact] public void promotion_answersOnlyForItsCountry() {

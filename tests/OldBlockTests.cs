@@ -25,8 +25,9 @@ namespace Game.Tests {
     static string count(int i) => OldBlocksPart.slots[i].GetComponentInChildren<Text>().text;
 
     [Fact]
-    public void blocksRegisterInTheSessionsGridAndLeaveIt() {
+    public void blocksRegisterTheFrameAfterEnableInTheSessionsGridAndLeaveItOrLogTheMissingManager() {
       play();
+      Assert.True(slot(1, 0).isNone);
       Host.step();
       Assert.Equal(new Vector3(1, 0, 0), obj("old-a").transform.position);
       Assert.Equal(block("old-a"), slot(1, 0).get);
@@ -35,6 +36,15 @@ namespace Game.Tests {
       run("back");
       Assert.True(BlockGridManager.instance.isNone);
       Assert.False(logged("Can't find"));
+      run("old-play");
+      Host.step();
+      run("old-validate");
+      run("old-off old-a");
+      Debug.logs.Clear();
+      run("old-on old-a");
+      Assert.False(logged("Can't find instance of BlockGridManager"));
+      Host.step();
+      Assert.True(logged("Can't find instance of BlockGridManager"));
     }
 
     [Fact]
@@ -47,44 +57,43 @@ namespace Game.Tests {
     }
 
     [Fact]
-    public void inventoryFillsSlotsFocusesThemAndSlotClicksMoveTheCarousel() {
+    public void inventoryFillsDefaultSlotsFirstFocusesThemConsumesAllOrNothingAndSlotClicksMoveTheCarousel() {
       Host.reset();
       var inv = OldBlocksPart.newInventory();
-      Assert.Equal(2, OldBlocksPart.slots.Length);
+      var carousel = obj("old-slots").GetComponent<BlockInventoryCarousel>();
       var dirt = OldBlocksPart.type("dirt");
       inv.addBlocks(dirt, 5);
       inv.addBlocks(OldBlocksPart.type("stone"), 3);
+      Assert.Equal(2, OldBlocksPart.slots.Length);
       Assert.Equal("stone", inv.currentlySelectedBlockType.value.get.name);
+      inv.addBlocks(OldBlocksPart.type("gold"), 4);
+      Assert.Equal(new[] { "dirt", "stone", "gold" }, OldBlocksPart.slots.Select(s => s.type.get.name));
+      Assert.Equal(2, carousel.page.value);
       Host.click(OldBlocksPart.slots[0].GetComponentInChildren<UIClickForwarder>().gameObject);
-      Assert.Equal(0, obj("old-slots").GetComponent<BlockInventoryCarousel>().page.value);
+      Assert.Equal(0, carousel.page.value);
       Assert.Equal(dirt, inv.currentlySelectedBlockType.value.get);
+      Assert.False(inv.consumeBlocks(dirt, 7));
+      Assert.Equal("5", count(0));
       Assert.True(inv.consumeBlocks(dirt, 2));
       Assert.Equal("3", count(0));
+      Assert.True(inv.consumeBlocks(dirt, 3));
+      Assert.False(inv.hasAmountOfBlocks(dirt, 1));
+      Assert.False(inv.consumeBlocks(OldBlocksPart.type("stone"), 0));
     }
 
     [Fact]
-    public void blockLightsAreTintedByTheCarsDistance() {
+    public void blockLightsAreTintedByTheCarsDistanceWithinTheRenderDistance() {
       play();
       Host.step(2);
       Assert.Equal(0.9, red("old-a"), 3);
+      Assert.Equal(1, red("old-far"), 3);
       run("old-move car 8 0");
       Host.step();
       Assert.Equal(0.3, red("old-a"), 3);
-    }
-
-    [Fact]
-    public void blocksRegisterTheFrameAfterEnableOrLogTheMissingManager() {
-      play();
-      Assert.True(slot(1, 0).isNone);
+      run("old-move car 25 0");
       Host.step();
-      Assert.True(slot(1, 0).isSome);
-      run("old-validate");
-      run("old-off old-a");
-      Debug.logs.Clear();
-      run("old-on old-a");
-      Assert.False(logged("Can't find instance of BlockGridManager"));
-      Host.step();
-      Assert.True(logged("Can't find instance of BlockGridManager"));
+      Assert.Equal(0.3, red("old-a"), 3);
+      Assert.Equal(0.5, red("old-far"), 3);
     }
 
     [Fact]
@@ -105,42 +114,6 @@ namespace Game.Tests {
       Assert.True(logged("but found and removed a different block"));
       run("old-off old-b");
       Assert.True(logged("grid slot:(3, 1) but no such block can be found"));
-    }
-
-    [Fact]
-    public void defaultSlotsAreUsedBeforeNewOnes() {
-      Host.reset();
-      var inv = OldBlocksPart.newInventory();
-      inv.addBlocks(OldBlocksPart.type("dirt"), 1);
-      inv.addBlocks(OldBlocksPart.type("stone"), 1);
-      Assert.Equal(2, OldBlocksPart.slots.Length);
-      inv.addBlocks(OldBlocksPart.type("gold"), 4);
-      Assert.Equal(new[] { "dirt", "stone", "gold" }, OldBlocksPart.slots.Select(s => s.type.get.name));
-      Assert.Equal(2, obj("old-slots").GetComponent<BlockInventoryCarousel>().page.value);
-    }
-
-    [Fact]
-    public void consumingTakesAllOrNothing() {
-      Host.reset();
-      var inv = OldBlocksPart.newInventory();
-      var dirt = OldBlocksPart.type("dirt");
-      inv.addBlocks(dirt, 5);
-      Assert.False(inv.consumeBlocks(dirt, 7));
-      Assert.Equal("5", count(0));
-      Assert.True(inv.consumeBlocks(dirt, 5));
-      Assert.False(inv.hasAmountOfBlocks(dirt, 1));
-      Assert.False(inv.consumeBlocks(OldBlocksPart.type("stone"), 0));
-    }
-
-    [Fact]
-    public void lightsBeyondTheRenderDistanceKeepTheirColour() {
-      play();
-      Host.step(2);
-      Assert.Equal(1, red("old-far"), 3);
-      run("old-move car 25 0");
-      Host.step();
-      Assert.Equal(0.9, red("old-a"), 3);
-      Assert.Equal(0.5, red("old-far"), 3);
     }
   }
 }

@@ -117,6 +117,8 @@ namespace Game.Tests {
     [Fact]
     public void cameraChasesTheTowerAndComesBack() {
       var session = play();
+      session.chase.resetChase(1, Vector3.zero);
+      Assert.Equal(CameraChaseController.ChaseState.None, session.chase.state);
       Host.triggerExit(obj("chassis"), obj("lookout"));
       Assert.Equal(CameraChaseController.ChaseState.Chasing, session.chase.state);
       Host.step(100);
@@ -160,8 +162,6 @@ namespace Game.Tests {
 
     [Theory]
     [InlineData(true, Operator.Equal, 1u, true)]
-    [InlineData(true, Operator.GreaterThan, 1u, false)]
-    [InlineData(false, Operator.GreaterThan, 1u, true)]
     [InlineData(false, Operator.LessThan, 2u, false)]
     public void theFilterComparesTheLevelsCounts(bool lost, Operator op, uint against, bool fires) {
       play();

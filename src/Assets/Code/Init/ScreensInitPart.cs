@@ -65,7 +65,7 @@ namespace Assets.Code.Init {
       });
       IUsableScreen<ScreensEnum>[] others = { worldUnlock, noAds, buyBox };
       foreach (var screen in others) screen.disable();
-      sc = new ScreenController(worldSelect, main.analytics, Log.d);
+      sc = new ScreenController(worldSelect, Log.d);
 
       worldSelect.worldClick.subscribe(go, world => {
         selectedWorld.value = world;

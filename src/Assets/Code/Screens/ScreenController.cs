@@ -1,24 +1,21 @@
 using System.Collections.Generic;
 using Assets.Code.Screens.enums;
 using Assets.modules.screen_controller;
-using com.tinylabproductions.TLPGame.Analytics;
 using com.tinylabproductions.TLPLib.Logger;
 using com.tinylabproductions.TLPLib.Reactive;
 
 namespace Assets.Code.Screens {
   /// <summary>
   /// Shows one screen at a time and remembers the way back. Leaving a screen hides its associated
-  /// scene; entering one unhides its scene and reports its analytics name.
+  /// scene; entering one unhides its scene.
   /// </summary>
   public class ScreenController {
-    readonly TLPAnalytics analytics;
     readonly ILog log;
     readonly List<IUsableScreen<ScreensEnum>> history = new List<IUsableScreen<ScreensEnum>>();
     readonly RxRef<IUsableScreen<ScreensEnum>> _active;
     public IRxVal<IUsableScreen<ScreensEnum>> active => _active;
 
-    public ScreenController(IUsableScreen<ScreensEnum> first, TLPAnalytics analytics, ILog log) {
-      this.analytics = analytics;
+    public ScreenController(IUsableScreen<ScreensEnum> first, ILog log) {
       this.log = log;
       _active = new RxRef<IUsableScreen<ScreensEnum>>(first);
       enter(first);
@@ -59,7 +56,6 @@ namespace Assets.Code.Screens {
       foreach (var scene in screen.associatedScene) scene.unhide(log);
       screen.onEnter();
       _active.value = screen;
-      analytics.report(new AnalyticsEvent("screen_view", screen.analyticsScreenName()));
     }
   }
 }
