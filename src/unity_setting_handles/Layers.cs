@@ -1,5 +1,7 @@
 namespace unity_setting_handles {
-  /// <summary>The project's layers by index.</summary>
+  /// <summary>
+  /// The project's layers by index.
+  /// </summary>
   public enum Layers {
     Body = 8
   }

@@ -1,5 +1,7 @@
 namespace unity_setting_handles {
-  /// <summary>The project's tags.</summary>
+  /// <summary>
+  /// The project's tags.
+  /// </summary>
   public static class Tags {
     public const string
       finish = "Finish",

@@ -15,7 +15,10 @@ namespace com.tinylabproductions.TLPLib.Components.Interfaces {
   public interface IMB_OnDisable { void OnDisable(); }
   public interface IMB_OnDestroy { void OnDestroy(); }
   public interface IMB_Update { void Update(); }
+  public interface IMB_FixedUpdate { void FixedUpdate(); }
+  public interface IMB_LateUpdate { void LateUpdate(); }
   public interface IMB_OnDrawGizmos { void OnDrawGizmos(); }
+  public interface IMB_OnCollisionEnter2D { void OnCollisionEnter2D(Collision2D collision); }
   public interface IMB_OnTriggerEnter2D { void OnTriggerEnter2D(Collider2D collision); }
   public interface IMB_OnTriggerExit2D { void OnTriggerExit2D(Collider2D collision); }
   public interface IMB_OnCollisionStay2D { void OnCollisionStay2D(Collision2D collision); }

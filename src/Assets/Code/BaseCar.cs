@@ -1,4 +1,5 @@
 using Assets.Code.WorldBinding;
+using com.tinylabproductions.TLPLib.Components.Interfaces;
 using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.Reactive;
 using JetBrains.Annotations;
@@ -11,7 +12,7 @@ namespace Assets.Code {
   /// the hits of its head: a hit takes a health point, or fails the run when the car has no health;
   /// running out of health fails it too.
   /// </summary>
-  public abstract class BaseCar : MonoBehaviour {
+  public abstract class BaseCar : MonoBehaviour, IMB_FixedUpdate, IMB_OnTriggerEnter2D, IMB_OnCollisionEnter2D {
     public enum DriveMode : byte { Nothing, AccelerateForward, AccelerateBackward }
 
     public class CarInitData {
@@ -19,7 +20,9 @@ namespace Assets.Code {
       public CarInitData(Option<SpecificInitData> specificInitData) { this.specificInitData = specificInitData; }
     }
 
-    /// <summary>What the chosen car brings to its init: its binding.</summary>
+    /// <summary>
+    /// What the chosen car brings to its init: its binding.
+    /// </summary>
     public class SpecificInitData {
       public readonly Cars.CarBinding carBinding;
       public SpecificInitData(Cars.CarBinding carBinding) { this.carBinding = carBinding; }
@@ -40,16 +43,22 @@ namespace Assets.Code {
 
     public Option<PlayerHp> healthOpt { get; private set; } = F.none<PlayerHp>();
     public virtual Option<ICarUsingLevelNumber> asCarUsingLevelNumber => F.none<ICarUsingLevelNumber>();
-    /// <summary>This car when it is the player's; its sprites are on its object.</summary>
+    /// <summary>
+    /// This car when it is the player's; its sprites are on its object.
+    /// </summary>
     public Option<BaseCar> maybePlayerCar { get; private set; } = F.none<BaseCar>();
     public GameObject sprites => gameObject;
-    /// <summary>Set when the car's material is changed, which makes it sick.</summary>
+    /// <summary>
+    /// Set when the car's material is changed, which makes it sick.
+    /// </summary>
     public bool materialChanged { get; set; }
     public bool flippedOver { get; protected set; }
     readonly Subject<Unit> _onFixedUpdate = new Subject<Unit>();
     protected IObservable<Unit> onFixedUpdate => _onFixedUpdate;
     protected DriveMode lastDriveMode { get; private set; }
-    /// <summary>Whether the player has asked to drive yet.</summary>
+    /// <summary>
+    /// Whether the player has asked to drive yet.
+    /// </summary>
     protected bool startedDriving { get; private set; }
 
     bool initialized;
@@ -69,7 +78,9 @@ namespace Assets.Code {
       initialized = true;
     }
 
-    /// <summary>The player's input; tilt is -1 to 1, positive turning the car anticlockwise.</summary>
+    /// <summary>
+    /// The player's input; tilt is -1 to 1, positive turning the car anticlockwise.
+    /// </summary>
     public void setInput(DriveMode driveMode, float tilt) {
       inputDriveMode = driveMode;
       inputTilt = tilt;
@@ -101,7 +112,9 @@ namespace Assets.Code {
 
     public void OnTriggerEnter2D(Collider2D other) => _carTrigger.push(other);
 
-    /// <summary>The head's collider belongs to the body, so its contacts arrive here.</summary>
+    /// <summary>
+    /// The head's collider belongs to the body, so its contacts arrive here.
+    /// </summary>
     public void OnCollisionEnter2D(Collision2D collision) {
       if (head && collision.otherCollider == head) _headHit.push(F.unit);
     }

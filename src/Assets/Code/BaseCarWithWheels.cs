@@ -1,5 +1,6 @@
 using System.Linq;
 using Assets.Code.WorldBinding;
+using com.tinylabproductions.TLPLib.Components.Interfaces;
 using com.tinylabproductions.TLPLib.Extensions;
 using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.Reactive;
@@ -10,7 +11,7 @@ namespace Assets.Code {
   /// <summary>
   /// A car on two wheel bodies; it is in the air while neither wheel touches anything.
   /// </summary>
-  public abstract class BaseCarWithWheels : BaseCar {
+  public abstract class BaseCarWithWheels : BaseCar, IMB_LateUpdate {
     [SerializeField, NotNull] Rigidbody2D _leftWheel, _rightWheel;
     [SerializeField] protected float _wheelForce = 20;
     [SerializeField] float maxSpeed = 30, boost = 1;
@@ -33,7 +34,9 @@ namespace Assets.Code {
         .Select(w => w.Item1.EnsureComponent<WheelSprite>().init(w.Item2, this)).ToArray();
     }
 
-    /// <summary>The wheel sprites keep their places until driving starts.</summary>
+    /// <summary>
+    /// The wheel sprites keep their places until driving starts.
+    /// </summary>
     public void LateUpdate() {
       foreach (var w in wheelSprites) w.onLateUpdate(!startedDriving);
     }

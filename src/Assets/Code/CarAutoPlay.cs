@@ -7,7 +7,9 @@ using unity_setting_handles;
 using UnityEngine;
 
 namespace Assets.Code {
-  /// <summary>A rival car of the level: drives forward on its own from the start and stops at the finish.</summary>
+  /// <summary>
+  /// A rival car of the level: drives forward on its own from the start and stops at the finish.
+  /// </summary>
   public class CarAutoPlay : MonoBehaviour, IMB_Start {
     [SerializeField, NotNull] BaseCar car;
 

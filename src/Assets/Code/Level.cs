@@ -34,10 +34,14 @@ namespace Assets.Code {
     public CoinsRewardOptions coinsReward => _coinsReward;
     public WorldBindingLevelPart worldBindingLp => _worldBindingLp;
 
-    /// <summary>New health for each run.</summary>
+    /// <summary>
+    /// New health for each run.
+    /// </summary>
     public Option<PlayerHp> startingHealth => _startingHp > 0 ? F.some(new PlayerHp(_startingHp)) : F.none<PlayerHp>();
 
-    /// <summary>A win earns one star, and one more for each star time it stays within.</summary>
+    /// <summary>
+    /// A win earns one star, and one more for each star time it stays within.
+    /// </summary>
     public int starsFor(float time) => 1 + _starTimes.Count(t => time <= t);
 
     public void Awake() => instance = this;

@@ -21,7 +21,9 @@ namespace Assets.Code {
 
     public void SetActive(bool active) => gameObject.SetActive(active);
 
-    /// <summary>The button is named after its level ("level3"), to tell the clones apart.</summary>
+    /// <summary>
+    /// The button is named after its level ("level3"), to tell the clones apart.
+    /// </summary>
     protected void setLevelId(LevelId levelId) {
       this.levelId = levelId;
       baseName = baseName ?? name.Replace("(Clone)", "");

@@ -1,3 +1,4 @@
+using com.tinylabproductions.TLPLib.Components.Interfaces;
 using com.tinylabproductions.TLPLib.Reactive;
 
 namespace UnityEngine.UI {
@@ -5,12 +6,12 @@ namespace UnityEngine.UI {
   /// A scroll rect that tells whether its content is wider than its view, so there is something to
   /// scroll horizontally.
   /// </summary>
-  public class CustomScrollRect : ScrollRect {
+  public class CustomScrollRect : ScrollRect, IMB_Update {
     readonly RxRef<bool> _contentFitsHorizontal = new RxRef<bool>(false);
     public IRxVal<bool> contentFitsHorizontal => _contentFitsHorizontal;
 
     protected override void OnEnable() => Update();
-    void Update() => _contentFitsHorizontal.value =
+    public void Update() => _contentFitsHorizontal.value =
       content.rect.width > (viewport ? viewport : (RectTransform) transform).rect.width;
   }
 }

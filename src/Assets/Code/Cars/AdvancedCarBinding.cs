@@ -1,7 +1,9 @@
 using System;
 
 namespace Assets.Code.Cars {
-  /// <summary>An advanced car's binding, with the stats its car drives by.</summary>
+  /// <summary>
+  /// An advanced car's binding, with the stats its car drives by.
+  /// </summary>
   public class AdvancedCarBinding : CarBinding {
     [Serializable] public class Stats {
       public float acceleration, maxSpeed, tilt, wheelsFriction;

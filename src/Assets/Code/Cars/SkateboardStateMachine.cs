@@ -1,4 +1,5 @@
 using Assets.Code.Screens.PlayScreen;
+using com.tinylabproductions.TLPLib.Components.Interfaces;
 using JetBrains.Annotations;
 using UnityEngine;
 
@@ -7,7 +8,7 @@ namespace Assets.Code.Cars {
   /// The skateboard's state each physics step, told to its sounds on each change. An obstacle knocks it down
   /// for a while, then it is invulnerable to obstacles for a while. Sounds pause while the level is not played.
   /// </summary>
-  public class SkateboardStateMachine : MonoBehaviour {
+  public class SkateboardStateMachine : MonoBehaviour, IMB_Start, IMB_FixedUpdate {
     [SerializeField, NotNull] SkateboardCar car;
     [SerializeField] float knockedDownTime = 1.5f, invulnerableTime = 2;
 

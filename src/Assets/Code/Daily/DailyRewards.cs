@@ -39,7 +39,9 @@ namespace Assets.Code.Daily {
       int todaysDay => (int) model.streakLength + 1;
       DailyRewardsModel.DailyReward todaysReward => model.getDailyRewardByDay(todaysDay);
 
-      /// <summary>Brings the view up to date before the controller changes to it.</summary>
+      /// <summary>
+      /// Brings the view up to date before the controller changes to it.
+      /// </summary>
       public Init updateForChangeScreen(IScreen current) {
         refresh();
         return this;

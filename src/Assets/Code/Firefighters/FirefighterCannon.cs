@@ -1,4 +1,5 @@
 using System.Linq;
+using com.tinylabproductions.TLPLib.Components.Interfaces;
 using unity_setting_handles;
 using UnityEngine;
 
@@ -7,7 +8,7 @@ namespace Assets.Code.Firefighters {
   /// The car's water cannon: a fire within reach of the car is its active target; a cannon that can spray
   /// sprays water while enabled and puts out the fires within reach after spraying them long enough.
   /// </summary>
-  public class FirefighterCannon : MonoBehaviour {
+  public class FirefighterCannon : MonoBehaviour, IMB_Update {
     [SerializeField] ParticleSystem water;
     [SerializeField] float reach = 8, extinguishTime = 1;
 

@@ -15,6 +15,7 @@ using com.tinylabproductions.TLPGame.AdNetworks;
 using com.tinylabproductions.TLPGame.Analytics;
 using com.tinylabproductions.TLPGame.tlpiab;
 using com.tinylabproductions.TLPLib.Components.DebugConsole;
+using com.tinylabproductions.TLPLib.Components.Interfaces;
 using com.tinylabproductions.TLPLib.Concurrent;
 using com.tinylabproductions.TLPLib.Data;
 using com.tinylabproductions.TLPLib.Functional;
@@ -27,7 +28,7 @@ namespace Assets.Code.Init {
   /// the analytics, ads and billing, the menu screens through <see cref="ScreensInitPart"/>, and the
   /// debug console commands. Progress lives in prefs, so a new Main reads it back.
   /// </summary>
-  public class Main : MonoBehaviour {
+  public class Main : MonoBehaviour, IMB_Awake, IMB_Update {
     public WorldData[] worldDatas;
     public int startingCoins = 500, boxPrice = 300, coinsPackSize = 1000, maxFuel = 5, fuelRefillMinutes = 10;
     public Camera canvasCamera;
@@ -42,7 +43,9 @@ namespace Assets.Code.Init {
     public GameCoinsView coinsView;
     public DataCollectionToggle dataCollectionToggle;
     public GameObject noAdsButton, dailyRewardsButton, buyBoxButton;
-    /// <summary>A scene shown with world select only; hidden while another screen is up.</summary>
+    /// <summary>
+    /// A scene shown with world select only; hidden while another screen is up.
+    /// </summary>
     public string worldSelectScene;
     public GreedyGamePromotion promotion;
     public string countryCode;
@@ -62,7 +65,7 @@ namespace Assets.Code.Init {
     public ScreensInitPart screens;
     public GameCoinsView.Init coinsViewInit;
 
-    void Awake() {
+    public void Awake() {
       analytics = new TLPAnalytics();
       adsF = Future.successful(new TLPAds());
       noAdsIAP = new IAPState("no-ads");
@@ -91,8 +94,10 @@ namespace Assets.Code.Init {
       dailyRewards.registerDConsole(console, screens.dailyRewards, screens.sc);
     }
 
-    /// <summary>The back key (Escape, as on Android) goes back through the screens.</summary>
-    void Update() {
+    /// <summary>
+    /// The back key (Escape, as on Android) goes back through the screens.
+    /// </summary>
+    public void Update() {
       fuel.update(DateTime.Now);
       if (Input.GetKeyDown(KeyCode.Escape)) screens.back();
     }

@@ -27,7 +27,9 @@ namespace Assets.Code.Init {
   /// that shows them, and wires what their events do.
   /// </summary>
   public class ScreensInitPart {
-    /// <summary>Creates the mini games world button in the given parent; no mini games exist here.</summary>
+    /// <summary>
+    /// Creates the mini games world button in the given parent; no mini games exist here.
+    /// </summary>
     public delegate Tpl<WorldButton, IObservable<Unit>> CreateMiniGamesWorldFn(Transform parent);
 
     readonly Main main;
@@ -41,7 +43,9 @@ namespace Assets.Code.Init {
     public readonly LazyVal<DailyRewards.Init> dailyRewards;
     readonly Dictionary<WorldModel, LevelSelectScreen.Init> levelSelects = new Dictionary<WorldModel, LevelSelectScreen.Init>();
     readonly RxRef<WorldModel> selectedWorld;
-    /// <summary>The last level started; the play session is not part of the menus.</summary>
+    /// <summary>
+    /// The last level started; the play session is not part of the menus.
+    /// </summary>
     public readonly RxRef<Option<Tpl<WorldModel, LevelId>>> startedLevel =
       new RxRef<Option<Tpl<WorldModel, LevelId>>>(F.none<Tpl<WorldModel, LevelId>>());
 
@@ -139,7 +143,9 @@ namespace Assets.Code.Init {
       sc.goToNextScreen(play);
     }
 
-    /// <summary>Back closes the newest open dialog first, then goes to the previous screen.</summary>
+    /// <summary>
+    /// Back closes the newest open dialog first, then goes to the previous screen.
+    /// </summary>
     public bool back() {
       var open = dialogs.pool.open;
       if (open.Count > 0) {
@@ -170,7 +176,9 @@ namespace Assets.Code.Init {
       }
     }
 
-    /// <summary>A free box is used first; otherwise the box costs its price in coins.</summary>
+    /// <summary>
+    /// A free box is used first; otherwise the box costs its price in coins.
+    /// </summary>
     void buyBoxWithCoins() {
       if (main.freeBoxes.value > 0) main.freeBoxes.value--;
       else if (!main.coins.trySpend(main.boxPrice)) {

@@ -29,7 +29,9 @@ namespace Assets.Code.Models {
       return left < TimeSpan.Zero ? TimeSpan.Zero : left;
     }
 
-    /// <summary>Adds the fuel that the time passed since the refill start has brought back.</summary>
+    /// <summary>
+    /// Adds the fuel that the time passed since the refill start has brought back.
+    /// </summary>
     public void update(DateTime now) {
       while (_currentFuel.value < maxFuel && now - refillStart.value >= refillInterval) {
         refillStart.value += refillInterval;

@@ -1,5 +1,7 @@
 namespace Assets.Code.Models {
-  /// <summary>The player's place at the finish of a race, and whether that place wins it.</summary>
+  /// <summary>
+  /// The player's place at the finish of a race, and whether that place wins it.
+  /// </summary>
   public class FinishData {
     public readonly uint place;
     public readonly bool won;

@@ -6,7 +6,9 @@ namespace Assets.Code.Screens {
     ScreensEnum screenType { get; }
     string baseScreenName { get; }
     Option<string> nameSuffix { get; }
-    /// <summary>A scene hidden while the screen is not shown.</summary>
+    /// <summary>
+    /// A scene hidden while the screen is not shown.
+    /// </summary>
     Option<IScreenAssociatedScene> associatedScene { get; }
   }
 }

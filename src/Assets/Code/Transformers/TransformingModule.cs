@@ -3,7 +3,9 @@ using JetBrains.Annotations;
 using UnityEngine;
 
 namespace Assets.Code.Transformers {
-  /// <summary>On a car that transforms: each toggle swaps the vehicle's objects for the transformed ones or back.</summary>
+  /// <summary>
+  /// On a car that transforms: each toggle swaps the vehicle's objects for the transformed ones or back.
+  /// </summary>
   public class TransformingModule : MonoBehaviour {
     [SerializeField, NotNull] GameObject[] vehicleObjects, transformedObjects;
 

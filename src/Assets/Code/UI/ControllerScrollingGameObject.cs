@@ -1,4 +1,5 @@
 using System;
+using com.tinylabproductions.TLPLib.Components.Interfaces;
 using com.tinylabproductions.TLPLib.Data;
 using com.tinylabproductions.TLPLib.Functional;
 using com.tinylabproductions.TLPLib.Reactive;
@@ -10,11 +11,11 @@ namespace Assets.Code.UI {
   /// While enabled (and shown), a controller's cursor near the left or right screen edge scrolls
   /// the scroll rect that way.
   /// </summary>
-  public class ControllerScrollingGameObject : MonoBehaviour {
+  public class ControllerScrollingGameObject : MonoBehaviour, IMB_Update {
     [SerializeField] float edge = .1f, speed = 1f;
     Action tick;
 
-    void Update() => tick?.Invoke();
+    public void Update() => tick?.Invoke();
 
     public class Init : IDisposable {
       readonly ControllerScrollingGameObject backing;

@@ -2,7 +2,9 @@ using JetBrains.Annotations;
 using UnityEngine;
 
 namespace Assets.modules.module_sounds {
-  /// <summary>Loops its source's clip from play until stop; silent while sounds are off.</summary>
+  /// <summary>
+  /// Loops its source's clip from play until stop; silent while sounds are off.
+  /// </summary>
   public class ContinuousSoundPlayer : MonoBehaviour {
     [SerializeField, NotNull] AudioSource source;
 

@@ -2,7 +2,9 @@ using JetBrains.Annotations;
 using UnityEngine;
 
 namespace Assets.modules.module_sounds {
-  /// <summary>Plays its sound once on each call, while sounds are on.</summary>
+  /// <summary>
+  /// Plays its sound once on each call, while sounds are on.
+  /// </summary>
   public class SoundEffectPlayer : MonoBehaviour {
     [SerializeField, NotNull] SoundInfo sound;
 

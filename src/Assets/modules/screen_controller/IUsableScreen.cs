@@ -7,7 +7,9 @@ namespace Assets.modules.screen_controller {
   public interface IUsableScreen : IScreen {
     void onEnter();
     void disable();
-    /// <summary>True when the screen consumed back itself.</summary>
+    /// <summary>
+    /// True when the screen consumed back itself.
+    /// </summary>
     bool handleBack();
   }
 }

@@ -4,8 +4,10 @@ using unity_setting_handles;
 using UnityEngine;
 
 namespace Assets.Code.Cars.Projectiles {
-  /// <summary>A shot: an enemy it hits is destroyed with it; it is gone after its lifetime anyway.</summary>
-  public class CarProjectile : MonoBehaviour, IMB_Start {
+  /// <summary>
+  /// A shot: an enemy it hits is destroyed with it; it is gone after its lifetime anyway.
+  /// </summary>
+  public class CarProjectile : MonoBehaviour, IMB_Start, IMB_OnTriggerEnter2D {
     [SerializeField, NotNull] Rigidbody2D _body;
     [SerializeField] float lifetime = 2;
 

@@ -3,7 +3,9 @@ using unity_setting_handles;
 using UnityEngine;
 
 namespace Assets.Code.Cars.Projectiles {
-  /// <summary>A launcher of seeking shots at the nearest enemy in the camera's view, at most once per cooldown.</summary>
+  /// <summary>
+  /// A launcher of seeking shots at the nearest enemy in the camera's view, at most once per cooldown.
+  /// </summary>
   public class CarSeekingProjectileBinding : MonoBehaviour {
     public SeekingProjectile projectilePrefab;
     public Transform shotPosition;

@@ -97,7 +97,9 @@ namespace Assets.Code.Screens.Dialog {
       }
     }
 
-    /// <summary>Closes the dialog as if its close button was clicked.</summary>
+    /// <summary>
+    /// Closes the dialog as if its close button was clicked.
+    /// </summary>
     public void close() => close(actions[2]);
 
     void close(BA_Code action) {

@@ -25,13 +25,17 @@ namespace Assets.Code.Screens.PlayScreen {
     public static Option<BaseCar> carInstance => instance.map(screen => screen.car);
     static readonly List<System.Act<PlayScreen>> waitingForInit = new List<System.Act<PlayScreen>>();
 
-    /// <summary>Runs now for the running session, else once the next one has its counters.</summary>
+    /// <summary>
+    /// Runs now for the running session, else once the next one has its counters.
+    /// </summary>
     public static void onPlayScreenInitialized(System.Act<PlayScreen> act) {
       if (instance.isSome) act(instance.get);
       else waitingForInit.Add(act);
     }
 
-    /// <summary>The coins a completed level gives: its win reward and the coins collected in it.</summary>
+    /// <summary>
+    /// The coins a completed level gives: its win reward and the coins collected in it.
+    /// </summary>
     public static int coins(LevelCompletedNormalData data) {
       var reward = data.commonData.coinsReward;
       return (data.commonData.levelWon ? reward.options.coinsOnWin : 0) + (int) reward.coinsCollectedInLevelOpt.getOrElse(0u);
@@ -42,17 +46,23 @@ namespace Assets.Code.Screens.PlayScreen {
     public readonly Level level;
     public readonly BaseCar car;
     public readonly StandardPlayUI playUI;
-    /// <summary>A block-world level's grid, with the inventory in its play UI layout.</summary>
+    /// <summary>
+    /// A block-world level's grid, with the inventory in its play UI layout.
+    /// </summary>
     public readonly Option<BlockGridManager> blockGrid;
     readonly Option<DayCycle> dayCycle;
     readonly StandardPlayUI.Init playUIInit;
-    /// <summary>The older block version's grid, while the level holds its grid helper.</summary>
+    /// <summary>
+    /// The older block version's grid, while the level holds its grid helper.
+    /// </summary>
     readonly Option<Blocks.BlockGridManager> oldBlockGrid;
     readonly IRxRef<PlayState> _playState = RxRef.a(PlayState.PLAYING);
     public IRxVal<PlayState> playState => _playState;
     readonly Subject<LevelCompletedNormalData> _completed = new Subject<LevelCompletedNormalData>();
     public IObservable<LevelCompletedNormalData> completed => _completed;
-    /// <summary>How the finish ends the level; a layout that ranks the finish may make it lost.</summary>
+    /// <summary>
+    /// How the finish ends the level; a layout that ranks the finish may make it lost.
+    /// </summary>
     public LevelCompleteState finishState = LevelCompleteState.FinishedWon;
 
     public readonly CameraChaseController chase = new CameraChaseController();
@@ -101,7 +111,9 @@ namespace Assets.Code.Screens.PlayScreen {
       });
     }
 
-    /// <summary>Each kind of car is initialised here, with the binding on the car's object.</summary>
+    /// <summary>
+    /// Each kind of car is initialised here, with the binding on the car's object.
+    /// </summary>
     void initCar() {
       var data = F.opt(car.GetComponent<Cars.CarBinding>()).map(b => new BaseCar.CarInitData(F.some(new BaseCar.SpecificInitData(b))));
       if (car is Cars.MinecraftCar minecraft) minecraft.init(true, level.startingHealth, data, level as MinecraftLevel);
@@ -110,7 +122,9 @@ namespace Assets.Code.Screens.PlayScreen {
       else car.init(true, level.startingHealth, data);
     }
 
-    /// <summary>Each kind of play UI layout is created here.</summary>
+    /// <summary>
+    /// Each kind of play UI layout is created here.
+    /// </summary>
     StandardPlayUI.Init createPlayUI(StandardPlayUIParameters parameters) {
       // The layouts start their frame loops on the shown screen.
       gameObject.SetActive(true);
@@ -130,7 +144,9 @@ namespace Assets.Code.Screens.PlayScreen {
       }
     }
 
-    /// <summary>Moves from the offset now in use to the given one over its duration.</summary>
+    /// <summary>
+    /// Moves from the offset now in use to the given one over its duration.
+    /// </summary>
     public CameraOffsetData customCameraOffset {
       set {
         offsetFrom = cameraOffset;
@@ -176,7 +192,9 @@ namespace Assets.Code.Screens.PlayScreen {
       _completed.push(new LevelCompletedNormalData(common, common.levelWon ? level.starsFor(time) : 0));
     }
 
-    /// <summary>Leaving the screen ends the session and removes the level, its car and the layout.</summary>
+    /// <summary>
+    /// Leaving the screen ends the session and removes the level, its car and the layout.
+    /// </summary>
     public override void disable() {
       base.disable();
       playUIInit.Dispose();

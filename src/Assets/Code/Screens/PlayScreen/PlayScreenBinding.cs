@@ -10,7 +10,9 @@ namespace Assets.Code.Screens.PlayScreen {
   public class PlayScreenBinding : MonoBehaviour {
     [NotNull] public Camera gameCamera;
     public Vector3 cameraOffset = new Vector3(0, 2, -10);
-    /// <summary>The block worlds' grid: block size, liquid and sand ticks, crafting table.</summary>
+    /// <summary>
+    /// The block worlds' grid: block size, liquid and sand ticks, crafting table.
+    /// </summary>
     public BlockGridManagerParameters blockGridParameters = new BlockGridManagerParameters();
   }
 }

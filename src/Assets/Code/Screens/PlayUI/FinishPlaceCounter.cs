@@ -5,7 +5,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 namespace Assets.Code.Screens.PlayUI {
-  /// <summary>Hidden during the race; at its finish shows the player's place.</summary>
+  /// <summary>
+  /// Hidden during the race; at its finish shows the player's place.
+  /// </summary>
   public class FinishPlaceCounter : MonoBehaviour {
     [SerializeField, NotNull] Text place;
 

@@ -14,7 +14,9 @@ namespace Assets.Code.Screens.PlayUI {
 
     public class Init : System.IDisposable {
       protected readonly DisposableTracker tracker = new DisposableTracker();
-      /// <summary>Whether the player's actions count: only while the level is played.</summary>
+      /// <summary>
+      /// Whether the player's actions count: only while the level is played.
+      /// </summary>
       protected readonly IRxVal<bool> actionsActive;
 
       public Init(StandardPlayUI backing, StandardPlayUIParameters parameters) {

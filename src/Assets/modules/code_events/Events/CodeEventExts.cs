@@ -2,7 +2,9 @@ using UnityEngine;
 
 namespace Assets.modules.code_events.Events {
   public static class CodeEventExts {
-    /// <summary>Invokes the events in array order.</summary>
+    /// <summary>
+    /// Invokes the events in array order.
+    /// </summary>
     public static void invoke(this CodeEvent[] events) {
       foreach (var e in events) e.onEvent();
     }

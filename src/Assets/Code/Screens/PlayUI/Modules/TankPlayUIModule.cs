@@ -7,7 +7,9 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 
 namespace Assets.Code.Screens.PlayUI.Modules {
-  /// <summary>The fire button (or the controller's x): fires the car's gun while shown, once per its cooldown.</summary>
+  /// <summary>
+  /// The fire button (or the controller's x): fires the car's gun while shown, once per its cooldown.
+  /// </summary>
   public class TankPlayUIModule : MonoBehaviour {
     [SerializeField, NotNull] GameObject _fireButton;
     public GameObject fireButton => _fireButton;
