@@ -178,7 +178,15 @@ public class MenuTests {
   }
 
   [Fact] public void dataCollectionToggle_optOutAsks_optInAppliesAtOnce() {
-    start();
+    var m = start();
+    BuyBoxScreen.notEnoughCoinsDialog(m.screens.dialogs);
+    BuyBoxScreen.notEnoughCoinsDialog(m.screens.dialogs);
+    click("dialog-b2");
+    click("dialog-b2");
+    click("data-toggle");
+    click("dialog-b2");
+    Assert.True(GlobalConsent.dataCollectionAllowedGlobal.value);
+    Assert.Empty(m.screens.dialogs.pool.open);
     click("data-toggle");
     Assert.True(GlobalConsent.dataCollectionAllowedGlobal.value);
     click("dialog-b1");

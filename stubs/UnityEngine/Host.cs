@@ -76,10 +76,12 @@ namespace UnityEngine {
     // a root object kept out of the running scene: no lifecycle calls under it
     public static GameObject prefab(string name) => new GameObject(name, new Transform(), prefabs);
 
+    // an object active in the hierarchy comes before inactive ones of the same name
     public static GameObject find(string name) {
-      GameObject inTree(GameObject go) =>
-        go.name == name ? go : go.transform.childList.Select(c => inTree(c.gameObject)).FirstOrDefault(f => f != null);
-      return scenes.Where(s => s.loaded).SelectMany(s => s.roots).Select(inTree).FirstOrDefault(f => f != null);
+      IEnumerable<GameObject> inTree(GameObject go) =>
+        (go.name == name ? new[] { go } : new GameObject[0]).Concat(go.transform.childList.SelectMany(c => inTree(c.gameObject)));
+      var found = scenes.Where(s => s.loaded).SelectMany(s => s.roots).SelectMany(inTree).ToList();
+      return found.FirstOrDefault(f => f.activeInHierarchy) ?? found.FirstOrDefault();
     }
 
     public static void trigger(GameObject a, GameObject b) {
