@@ -33,13 +33,13 @@ namespace Example {
       return b;
     }
 
-    // Two renderers on one sprite-sheet material, animated by Animated.
+    // Two renderers on one sprite-sheet material and one on another, animated by Animated.
     public static GameObject animatedSheets() {
       var root = Host.prefab("sheets");
       var material = new Material { name = "sheet" };
-      foreach (var name in new[] { "sheet1", "sheet2" }) {
+      foreach (var (name, m) in new[] { ("sheet1", material), ("sheet2", material), ("sheet3", new Material { name = "glow" }) }) {
         var r = add<SpriteRenderer>(root, name);
-        r.sharedMaterial = material;
+        r.sharedMaterial = m;
         r.gameObject.AddComponent<Animated>();
       }
       return Object.Instantiate(root);

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Assets.Code.Blocks;
 using Assets.Code.Models;
 using Assets.Code.Screens.PlayScreen;
@@ -76,9 +75,8 @@ namespace Example {
       string.Join(" | ", slots.Select(s => s.type.fold("empty", t => $"{t.name} {s.GetComponentInChildren<Text>().text}")));
 
     public static void build() {
-      // A fresh start, as the engine's reload of the scripts clears these statics.
+      // A fresh start, as the engine's reload of the scripts clears this static.
       foreach (var m in BlockGridManager.instance) m.Dispose();
-      typeof(BlockLightManager).GetField("playerTransformOpt", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, F.none<Transform>());
       var hills = MenuPart.main.worlds[0];
       types = new[] { "dirt", "stone", "gold" }.ToDictionary(n => n, type);
       level(hills.data.levels.Last());

@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class Animated : MonoBehaviour {
   private new Renderer renderer;
-  private static int lastTick = int.MinValue;
+  private static readonly Dictionary<Material, int> lastTicks = new Dictionary<Material, int>();
 
   private static readonly Dictionary<int, Material> dict = new Dictionary<int, Material>();
 
@@ -33,12 +33,12 @@ public class Animated : MonoBehaviour {
 
   private float uTime = 0;
   void Update() {
-    // lastTick is static, so only the first Animated to update in a frame advances the animation;
-    // the rest return early.
-    if (lastTick == Time.frameCount) return;
-    lastTick = Time.frameCount;
-    // uTime belongs to whichever instance runs first each frame, so the sheet keeps stepping as
-    // long as some instance updates.
+    // lastTicks is static and kept per material copy, so only the first Animated on each material
+    // to update in a frame advances that material's animation; the rest return early.
+    if (lastTicks.TryGetValue(renderer.sharedMaterial, out var lastTick) && lastTick == Time.frameCount) return;
+    lastTicks[renderer.sharedMaterial] = Time.frameCount;
+    // uTime belongs to whichever instance on the material runs first each frame, so the sheet
+    // keeps stepping as long as some instance on it updates.
     uTime += Time.deltaTime;
 
     // Calculate index

@@ -137,6 +137,10 @@ namespace Game.Tests {
       Assert.Equal(".:", row(g, 2, 2));
       Host.step(5);
       Assert.Equal("~:", row(g, 1, 2));
+      // the random order of the blocks advances the caller's generator
+      var rng = new Rng(new Rng.Seed(7));
+      g.data.rngBlocks(ref rng);
+      Assert.NotEqual(new Rng(new Rng.Seed(7)), rng);
     }
 
     [Fact]

@@ -115,7 +115,10 @@ namespace Game.Tests {
       var seen = Enumerable.Range(0, 300).Select(_ => { Host.step(); return skeleton.AnimationName; }).ToList();
       Assert.Contains("idle", seen);
       Assert.Contains("walking", seen);
+      // hit while walking: the agent stops
+      for (var i = 0; i < 1000 && skeleton.AnimationName != "walking"; i++) Host.step();
       agent.hit();
+      Assert.Equal(0, pig.bodyTransform.GetComponent<Rigidbody2D>().velocity.x);
       Assert.Equal("hit", skeleton.AnimationName);
       secs(0.52f);
       Assert.Contains(skeleton.AnimationName, new[] { "idle", "walking" });

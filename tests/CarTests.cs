@@ -40,6 +40,9 @@ namespace Game.Tests {
       Host.step(12);
       Assert.Equal(1, count("fire1-shot(Clone)"));
       Assert.True(body.velocity.x > pushedBack + 0.9f);
+      // Near the minimum speed the cooldown is about the projectile's own 0.5 s.
+      Host.step(12);
+      Assert.Equal(1, count("fire1-shot(Clone)"));
       Host.step(1);
       Assert.Equal(2, count("fire1-shot(Clone)"));
       Host.down(obj("forward"));

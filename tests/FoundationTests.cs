@@ -24,6 +24,7 @@ public class FoundationTests {
     Assert.Equal("sheet (Copy)", r1.sharedMaterial.name);
     Assert.Equal(new Vector2(0.5f, 0.5f), r1.sharedMaterial.mainTextureOffset);
     Assert.Equal(new Vector2(0.25f, 0.25f), r1.sharedMaterial.mainTextureScale);
+    Assert.Equal(new Vector2(0.5f, 0.5f), sheets.transform.GetChild(2).GetComponent<Renderer>().sharedMaterial.mainTextureOffset);
     Host.step(30); // 0.8 s: tile 24 wraps to 8, the first column of the third row
     Assert.Equal(new Vector2(0, 0.25f), r1.sharedMaterial.mainTextureOffset);
   }

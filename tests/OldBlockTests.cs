@@ -94,6 +94,11 @@ namespace Game.Tests {
       Host.step();
       Assert.Equal(0.3, red("old-a"), 3);
       Assert.Equal(0.5, red("old-far"), 3);
+      // Played again, the lights follow the new car.
+      run("back");
+      run("old-play");
+      Host.step(2);
+      Assert.Equal(0.9, red("old-a"), 3);
     }
 
     [Fact]

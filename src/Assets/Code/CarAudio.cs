@@ -83,7 +83,7 @@ namespace Assets.Code {
         // Fades toward full volume while either wheel touches and toward zero otherwise. The
         // multiplier is applied to an already scaled volume, so turning sounds off drops it to 0
         // at once.
-        audio.volume = volumeMultiplier * Mathf.Lerp(audio.volume, newVolume, Time.fixedDeltaTime * touchFadeSpeed);
+        audio.volume = volumeMultiplier * Mathf.Lerp(audio.volume, newVolume, Time.deltaTime * touchFadeSpeed);
       }
       else {
         audio.volume = volume * volumeMultiplier;

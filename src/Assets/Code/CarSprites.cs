@@ -608,7 +608,7 @@ namespace Assets.Code {
           hashCode = (hashCode * 397) ^ body.GetHashCode();
           hashCode = (hashCode * 397) ^ rightWheels.GetHashCode();
           hashCode = (hashCode * 397) ^ leftWheels.GetHashCode();
-          hashCode = (hashCode * 397) ^ (accessories == null ? 0 : accessories.GetHashCode());
+          hashCode = (hashCode * 397) ^ (accessories == null ? 0 : accessories.Count);
           return hashCode;
         }
       }
@@ -680,7 +680,7 @@ namespace Assets.Code {
           hashCode = (hashCode * 397) ^ (body == null ? 0 : body.GetHashCode());
           hashCode = (hashCode * 397) ^ rightWheels.GetHashCode();
           hashCode = (hashCode * 397) ^ leftWheels.GetHashCode();
-          hashCode = (hashCode * 397) ^ (accessories == null ? 0 : accessories.GetHashCode());
+          hashCode = (hashCode * 397) ^ (accessories == null ? 0 : accessories.Count);
           return hashCode;
         }
       }

@@ -49,10 +49,10 @@ namespace Assets.Code {
 			this.carWheel = carWheel;
 			this.car = car;
 			initialPos = transform.localPosition;
-			initialPhysicsPos = currentWheelRelativePos();
+			initialPhysicsPos = car.body.transform.worldToLocalMatrix.MultiplyVector(currentWheelRelativePos());
 			// Fixed offset between sprite and physical wheel, reapplied each frame so the sprite
 			// keeps its drawn position.
-			spriteToRealDiff = transform.localPosition - currentWheelRelativePos();
+			spriteToRealDiff = transform.localPosition - car.body.transform.worldToLocalMatrix.MultiplyVector(currentWheelRelativePos());
 			return this;
 		}
 

@@ -27,12 +27,11 @@ namespace Code.Blocks {
     public void removeBlock(Point2D point) => blocks.Remove(point);
 
     // Has to be ordered because `_blockChanges` have to be constant accross different devices.
-    public IOrderedEnumerable<KeyValuePair<Point2D, Block>> rngBlocks(ref Rng rng) {
+    public KeyValuePair<Point2D, Block>[] rngBlocks(ref Rng rng) {
       var localRng = rng;
-      // OrderBy defers its key selector, so localRng advances only when the result is enumerated,
-      // after rng has already been copied back. Each block draws one key, and the order depends on
-      // the dictionary's enumeration order.
-      var result = blocks.OrderBy(x => localRng.nextInt(ref localRng));
+      // The order is taken at once, so localRng has drawn its keys before it is copied back to
+      // rng. Each block draws one key, and the order depends on the dictionary's enumeration order.
+      var result = blocks.OrderBy(x => localRng.nextInt(ref localRng)).ToArray();
       rng = localRng;
       return result;
     }

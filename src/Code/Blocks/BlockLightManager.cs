@@ -96,8 +96,9 @@ namespace Code.Blocks
 
     public void Update()
     {
-      // Looks the car up lazily until one exists, then caches its body transform.
-      if (maybePlayerTransform.isNone)
+      // Looks the car up lazily until one exists, then caches its body transform until it is
+      // destroyed.
+      if (maybePlayerTransform.isNone || !maybePlayerTransform.get)
       {
         Option<BaseCar> car = PlayScreen.carInstance;
         maybePlayerTransform = car.map(_car => _car.body.transform);

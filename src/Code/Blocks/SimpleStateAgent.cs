@@ -50,11 +50,12 @@ namespace Code.Blocks
 
     [UsedImplicitly]
     public void stop() {
-      // Cancels the pending state change and the walk loop; the state itself is kept, so resume
-      // continues from it.
+      // Cancels the pending state change and the walk loop, zeroing its horizontal speed; the state
+      // itself is kept, so resume continues from it.
       _transition.Dispose();
       foreach (var walking in maybeWalking)
         StopCoroutine(walking);
+      if (_state == State.Walking) body.velocity = body.velocity.withX(0f);
     }
 
     [UsedImplicitly]

@@ -34,6 +34,7 @@ namespace Code.Blocks {
     /// A set, so an enemy that enters twice is held once; removing one that is absent does nothing.
     /// </summary>
     readonly HashSet<Transform> _targetList = new HashSet<Transform>();
+    readonly HashSet<Creature> _watched = new HashSet<Creature>();
     Option<Transform> _target = F.none<Transform>();
     Option<Coroutine> _shootTracker = F.none<Coroutine>();
 
@@ -42,8 +43,8 @@ namespace Code.Blocks {
       if (creature && creature.gameObject.CompareTag(Tags.Enemy)) {
         addTarget(creature.bodyTransform);
         // Disabling or destroying an enemy never fires a trigger exit, so the enemy's disable
-        // event removes it too. The subscription ends with this turret's game object.
-        creature.gameObject.EnsureComponent<OnDisableForwarder>().onEvent.subscribe(
+        // event removes it too. One subscription per enemy, ending with this turret's game object.
+        if (_watched.Add(creature)) creature.gameObject.EnsureComponent<OnDisableForwarder>().onEvent.subscribe(
           gameObject.asDisposableTracker(), 
           _ => removeTarget(creature.bodyTransform)
         );

@@ -22,10 +22,10 @@ namespace Assets.Code.Blocks
 
         /// <summary>
         /// Searches for the player transform every frame until a car exists, then caches it in a
-        /// static field the shown code never clears.
+        /// static field until that car is destroyed.
         /// </summary>
         public void Update() {
-            if (playerTransformOpt.isNone) {
+            if (playerTransformOpt.isNone || !playerTransformOpt.__unsafeGetValue) {
                 var carInstance = PlayScreen.carInstance;
                 playerTransformOpt = carInstance.map(car => car.body.transform);
             }

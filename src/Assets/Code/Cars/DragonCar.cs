@@ -208,10 +208,10 @@ namespace Assets.Code.Cars {
         var binding = projectiles[currentProjectileIndex.value];
         shootProjectile(binding, this);
         // Lerp speed to a value between 0 and 1 and use that value to set the cooldown by speed
-        var t = 1 - ((currentForwardSpeed) / (forwardSpeedMax - forwardSpeedMin));
-        // When fireCooldown times t is above the cap, the cooldown becomes t itself; otherwise it
-        // becomes the cap.
-        currentCooldown = (binding.fireCooldown * t) > fireCooldownBySpeedCap ? t : fireCooldownBySpeedCap;
+        var t = 1 - ((currentForwardSpeed - forwardSpeedMin) / (forwardSpeedMax - forwardSpeedMin));
+        // When fireCooldown times t is above the cap, the cooldown becomes fireCooldown times t;
+        // otherwise it becomes the cap.
+        currentCooldown = (binding.fireCooldown * t) > fireCooldownBySpeedCap ? binding.fireCooldown * t : fireCooldownBySpeedCap;
       }
 
       // The cooldown counts down every physics step, and a shot fires on the first step where it

@@ -24,7 +24,7 @@ namespace Assets.Code.Screens.Coins {
             public override GameObject gameObject => backing.gameObject;
             
             private readonly int lotteryBoxPrice;
-            private readonly Transform stopAnimationPosition;
+            private readonly Vector3 stopAnimationPosition;
             
             private readonly IObserver<ScreenEvent> eventStream;
             
@@ -46,9 +46,8 @@ namespace Assets.Code.Screens.Coins {
                 
                 backing.buySupriseBoxBinding.delayStuff.SetActive(false);
                 
-                // This holds the box's own transform, not a copy, so
-                // stopAnimationPosition.localPosition always reads the box's current position.
-                stopAnimationPosition = backing.buySupriseBoxBinding.boxGameObject.transform;
+                // A copy of the box's rest position, kept while tweens move the box.
+                stopAnimationPosition = backing.buySupriseBoxBinding.boxGameObject.transform.localPosition;
                 
                 backing.buySupriseBoxBinding.closeButton.onClick
                        .subscribe(backing.gameObject, _ => hideAnimated());
@@ -69,10 +68,9 @@ namespace Assets.Code.Screens.Coins {
 
                 backing.buySupriseBoxBinding.delayStuff.gameObject.SetActive(false);
 
-                // Because the line above points at the same transform, this assigns the box's
-                // position to itself.
+                // Puts the box back at its rest position, wherever an earlier tween left it.
                 backing.buySupriseBoxBinding.boxGameObject.transform.localPosition =
-                    stopAnimationPosition.localPosition;
+                    stopAnimationPosition;
                 
                 backing.buySupriseBoxBinding.boxGameObject.transform.localScale = Vector3.one;
                 // The tween uses From(), so the box starts at the given position and moves back to
