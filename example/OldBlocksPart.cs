@@ -7,7 +7,6 @@ using Assets.Code.Blocks;
 using Assets.Code.Models;
 using Assets.Code.Screens.PlayScreen;
 using com.tinylabproductions.TLPLib.Components;
-using com.tinylabproductions.TLPLib.Functional;
 using UnityEngine;
 using UnityEngine.UI;
 using static Example.FoundationPart;
